@@ -1,0 +1,44 @@
+using Android.App;
+using Android.OS;
+using Android.Widget;
+using Android.Content.PM;
+using Cirrious.MvvmCross.Binding.BindingContext;
+using Cirrious.MvvmCross.Binding.Droid.BindingContext;
+using Cirrious.MvvmCross.Binding.Droid.Views;
+using CALVEZA.Mobile.Android.Converter;
+using CALVEZA.Mobile.Android.Helpers;
+using CALVEZA.Mobile.Android.UI;
+using CALVEZA.Mobile.ViewModel.Core;
+using CALVEZA.Mobile.Common.Resources;
+
+namespace CALVEZA.Mobile.Android.Views.Basket
+{
+    [Activity(ScreenOrientation = ScreenOrientation.Portrait)]
+    public class BasketCustomisationView : ViewBase
+    {
+        private BindableProgress bindableProgress;
+
+        protected override void OnCreate(Bundle bundle)
+        {
+            base.OnCreate(bundle);
+
+            SetContentView(Resource.Layout.BasketCustomisationView);
+
+            var bindingSet = this.CreateBindingSet<BasketCustomisationView, BasketCustomisationViewModel>();
+
+            bindingSet.Bind(this).For(v => v.Title).To(vm => vm.Title);
+            bindableProgress = new BindableProgress(this, AppResources.Waiting_General);
+            bindingSet.Bind(bindableProgress).For(p => p.Message).To(vm => vm.BusyMessage);
+            bindingSet.Bind(bindableProgress).For(p => p.Visible).To(vm => vm.IsBusy);
+
+            var layout = FindViewById<LinearLayout>(Resource.Id.BasketCustomisationView_Screen_Main);
+            bindingSet.Bind(layout).For(p => p.Visibility).To(vm => vm.IsNoInternetConnection).WithConversion(new BoolVisibilityValueConverter());
+            bindingSet.Apply();
+
+            var listView = FindViewById<MvxListView>(Resource.Id.BasketCustomisationView_ItemListView);
+            listView.ItemsCanFocus = true;
+            listView.Adapter = new CustomisationsAdapter(ApplicationContext, (IMvxAndroidBindingContext)BindingContext);
+
+        }
+    }
+}

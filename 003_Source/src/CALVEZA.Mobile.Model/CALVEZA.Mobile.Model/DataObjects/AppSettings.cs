@@ -1,0 +1,7 @@
+namespace CALVEZA.Mobile.Model.DataObjects
+{
+    public interface IAppSettings
+    {
+        string RestfulApiUri { get; set; }
+    }
+}

@@ -1,0 +1,13 @@
+namespace CALVEZA.Mobile.Model.Enumerations
+{
+    public enum VoterStatusType
+    {
+        None,
+
+        Eligible,
+
+        NotEligible,
+
+        AlreadyVoted,
+    }
+}

@@ -1,0 +1,8 @@
+using System;
+
+namespace CALVEZA.Mobile.Model
+{
+    public class PreserveAttribute : Attribute
+    {
+    }
+}

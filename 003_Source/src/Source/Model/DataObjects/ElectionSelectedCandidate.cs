@@ -1,0 +1,8 @@
+namespace CALVEZA.Mobile.Model.DataObjects
+{
+    public class ElectionSelectedCandidate
+    {
+        public int CandidateId { get; set; }
+        public int Preference { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace CALVEZA.Mobile.Model.DataObjects
+{
+    public class ElectionVoteCard
+    {
+        public ElectionSelectedCandidate[] Preferences { get; set; }
+    }
+}

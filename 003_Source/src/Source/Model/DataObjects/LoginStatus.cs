@@ -1,0 +1,8 @@
+namespace CALVEZA.Mobile.Model.DataObjects
+{
+    public class LoginStatus
+    {
+        public string ErrorMessage { get; set; }
+        public bool Success { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace CALVEZA.Mobile.Model.DataObjects
+{
+    public class MenuParameter
+    {
+
+        public string Parameter { get; set; }
+
+        public string Value { get; set; }
+    }
+}

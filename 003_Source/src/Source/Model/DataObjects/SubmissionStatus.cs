@@ -1,0 +1,9 @@
+namespace CALVEZA.Mobile.Model.DataObjects
+{
+    public class SubmissionStatus
+    {
+        public SubmissionRequirementStatus SubmissionRequirementStatus { get; set; }
+
+        public int TransactionId { get; set; }
+    }
+}

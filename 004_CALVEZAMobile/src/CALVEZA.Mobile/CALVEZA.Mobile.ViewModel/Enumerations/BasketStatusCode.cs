@@ -1,0 +1,8 @@
+namespace CALVEZA.Mobile.ViewModel.Enumerations
+{
+    public enum BasketStatusCode
+    {
+        Ok,
+        RequirementsNotMet = 2
+    }
+}

@@ -1,0 +1,7 @@
+namespace CALVEZA.Mobile.ViewModel
+{
+    public interface IPushRegistrationService
+    {
+        void RegisterDevice(string token);
+    }
+}
