@@ -2,7 +2,6 @@ using System.Linq.Expressions;
 using Android.App;
 using Android.Content.PM;
 using Android.OS;
-using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 using CALVEZA.Mobile.Android.Converter;

@@ -44,7 +44,7 @@ namespace CALVEZA.Mobile.ViewModel
             }
             else
             {
-                ShowViewModel<InvitedViewModel>(new { values = (string)hint });
+                ShowViewModel<InvitedViewModel>(new { code = (string)hint });
             }
         }
     }

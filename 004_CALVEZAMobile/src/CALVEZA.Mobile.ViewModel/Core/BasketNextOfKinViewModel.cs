@@ -173,26 +173,26 @@ namespace CALVEZA.Mobile.ViewModel.Core
             agreements = load.Agreements;
             agreements.Add(new Agreement { SubmissionId = (int)SubmissionIds.NextOfKin });
 
-            var formFieldItems = GetFields(settings.FormFieldGroupItems, FormFieldGroups.NextOfKinInformation);
+            var formFieldItems = GetFields(settings.FormFieldGroupItems, FormFieldGroups.EmergencyContactInfo);
 
             Title = load.EmergencyContactInfo.Title;
             transactionId = load.TransactionId;
             IntroText = load.EmergencyContactInfo.Text;
 
-            NameLabel = GetFieldLabel(formFieldItems, FormFields.NextOfKinName);
-            NameHint = GetFieldHint(formFieldItems, FormFields.NextOfKinName);
+            NameLabel = GetFieldLabel(formFieldItems, FormFields.ContactName);
+            NameHint = GetFieldHint(formFieldItems, FormFields.ContactName);
             Name = load.EmergencyContactInfo.Name;
 
-            RelationshipLabel = GetFieldLabel(formFieldItems, FormFields.NextOfKinRelationship);
-            RelationshipHint = GetFieldHint(formFieldItems, FormFields.NextOfKinRelationship);
+            RelationshipLabel = GetFieldLabel(formFieldItems, FormFields.Relationship);
+            RelationshipHint = GetFieldHint(formFieldItems, FormFields.Relationship);
             Relationship = load.EmergencyContactInfo.Relationship;
 
-            NumberLabel = GetFieldLabel(formFieldItems, FormFields.NextOfKinMobileNumber);
-            NumberHint = GetFieldHint(formFieldItems, FormFields.NextOfKinMobileNumber);
+            NumberLabel = GetFieldLabel(formFieldItems, FormFields.ContactPhone);
+            NumberHint = GetFieldHint(formFieldItems, FormFields.ContactPhone);
             Number = load.EmergencyContactInfo.PhoneNumber;
 
-            EmailLabel = GetFieldLabel(formFieldItems, FormFields.NextOfKinEmailAddress);
-            EmailHint = GetFieldHint(formFieldItems, FormFields.NextOfKinEmailAddress);
+            EmailLabel = GetFieldLabel(formFieldItems, FormFields.ContactEmail);
+            EmailHint = GetFieldHint(formFieldItems, FormFields.ContactEmail);
             Email = load.EmergencyContactInfo.EmailAddress;
 
             IsBusy = false;

@@ -5,7 +5,6 @@ using System.Linq;
 using Connectivity.Plugin;
 using CALVEZA.Mobile.Common;
 using CALVEZA.Mobile.Common.Cache;
-using CALVEZA.Mobile.Common.Download;
 using CALVEZA.Mobile.Common.Log;
 using CALVEZA.Mobile.Common.Resources;
 using CALVEZA.Mobile.Model;
@@ -271,7 +270,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
         // PopUp
         this.ShowViewModel<BasketPopUpViewModel>(new
         {
-          Message = basketstaus.Message
+          message = basketstaus.Message
         });
         this.IsBusy = false;
 
@@ -324,7 +323,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
       {
         this.ShowViewModel<BasketPopUpViewModel>(new
         {
-          Message = basketstaus.Message
+          message = basketstaus.Message
         });
       }
 
@@ -358,7 +357,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
       {
         this.token = this.messenger.Subscribe<RefreshBasketMessage>(this.OnBasketRefresh);
 
-        this.ShowViewModel<BasketRequirementsViewModel>(new { BasketItemId = basketItem.ProductId });
+        this.ShowViewModel<BasketRequirementsViewModel>(new { productId = basketItem.ProductId });
       }
     }
 

@@ -134,18 +134,18 @@ namespace CALVEZA.Mobile.ViewModel.Core
             IsBusy = true;
 
             var settings = await applicationModel.Settings(false);
-            var fields = GetFields(settings.FormFieldGroupItems, ApiSettings.FormFieldGroups.ChangeOrResetPin);
+            var fields = GetFields(settings.FormFieldGroupItems, ApiSettings.FormFieldGroups.ChangePin);
 
             IntroText = GetFieldGroupHelpText(settings.FormFieldGroupItems,
-                ApiSettings.FormFieldGroups.ChangeOrResetPin);
+                ApiSettings.FormFieldGroups.ChangePin);
 
-            CommandLabel = GetFieldLabel(fields, ApiSettings.FormFields.ChangePinCommandLabel);
+            CommandLabel = GetFieldLabel(fields, ApiSettings.FormFields.ChangePIN);
             NewPinLabel = GetFieldLabel(fields, ApiSettings.FormFields.NewPin);
-            CurrentPinLabel = GetFieldLabel(fields,  ApiSettings.FormFields.CurrentPin);
-            ConfirmNewPinLabel = GetFieldLabel(fields, ApiSettings.FormFields.ConfirmNewPin);
+            CurrentPinLabel = GetFieldLabel(fields,  ApiSettings.FormFields.OldPin);
+            ConfirmNewPinLabel = GetFieldLabel(fields, ApiSettings.FormFields.NewPinRepeat);
             NewPinHint = GetFieldHint(fields, ApiSettings.FormFields.NewPin);
-            CurrentPinHint = GetFieldHint(fields, ApiSettings.FormFields.CurrentPin);
-            ConfirmNewPinHint = GetFieldHint(fields, ApiSettings.FormFields.ConfirmNewPin);
+            CurrentPinHint = GetFieldHint(fields, ApiSettings.FormFields.OldPin);
+            ConfirmNewPinHint = GetFieldHint(fields, ApiSettings.FormFields.NewPinRepeat);
             IsBusy = false;
         }
 

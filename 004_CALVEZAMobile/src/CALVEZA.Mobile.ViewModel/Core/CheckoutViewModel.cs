@@ -1,6 +1,5 @@
 using Cirrious.MvvmCross.ViewModels;
 using CALVEZA.Mobile.Common.Extensions;
-using CALVEZA.Mobile.ViewModel.Commands;
 using CALVEZA.Mobile.ViewModel.DataObjects;
 using CALVEZA.Mobile.ViewModel.Validation;
 using System;
@@ -294,26 +293,26 @@ namespace CALVEZA.Mobile.ViewModel.Core
             var settings = await applicationModel.Settings(false);
 
             // Get fields and members and other info we need from settings
-            var fields = GetFields(settings.FormFieldGroupItems, ApiSettings.FormFieldGroups.Checkout);
-            IntroText = GetFieldGroupHelpText(settings.FormFieldGroupItems, ApiSettings.FormFieldGroups.Checkout);
+            var fields = GetFields(settings.FormFieldGroupItems, ApiSettings.FormFieldGroups.Payment);
+            IntroText = GetFieldGroupHelpText(settings.FormFieldGroupItems, ApiSettings.FormFieldGroups.Payment);
 
             // Assign dynamic fields
-            FirstNameLabel = GetFieldLabel(fields, ApiSettings.FormFields.CheckoutFirstName);
-            FirstNameHint = GetFieldHint(fields, ApiSettings.FormFields.CheckoutFirstName);
-            LastNameLabel = GetFieldLabel(fields, ApiSettings.FormFields.CheckoutLastName);
-            LastNameHint = GetFieldHint(fields, ApiSettings.FormFields.CheckoutLastName);
-            EmailLabel = GetFieldLabel(fields, ApiSettings.FormFields.CheckoutEmailAddress);
-            EmailHint = GetFieldHint(fields, ApiSettings.FormFields.CheckoutEmailAddress);
-            AddressLine1Label = GetFieldLabel(fields, ApiSettings.FormFields.CheckoutAddressLine1);
-            AddressLine1Hint = GetFieldHint(fields, ApiSettings.FormFields.CheckoutAddressLine1);
-            CityLabel = GetFieldLabel(fields, ApiSettings.FormFields.CheckoutAddressLine3);
-            CityHint = GetFieldHint(fields, ApiSettings.FormFields.CheckoutAddressLine3);
-            PostcodeLabel = GetFieldLabel(fields, ApiSettings.FormFields.CheckoutPostcode);
-            PostcodeHint = GetFieldHint(fields, ApiSettings.FormFields.CheckoutPostcode);
+            FirstNameLabel = GetFieldLabel(fields, ApiSettings.FormFields.FirstName);
+            FirstNameHint = GetFieldHint(fields, ApiSettings.FormFields.FirstName);
+            LastNameLabel = GetFieldLabel(fields, ApiSettings.FormFields.LastName);
+            LastNameHint = GetFieldHint(fields, ApiSettings.FormFields.LastName);
+            EmailLabel = GetFieldLabel(fields, ApiSettings.FormFields.EmailAddress);
+            EmailHint = GetFieldHint(fields, ApiSettings.FormFields.EmailAddress);
+            AddressLine1Label = GetFieldLabel(fields, ApiSettings.FormFields.AddressLine1);
+            AddressLine1Hint = GetFieldHint(fields, ApiSettings.FormFields.AddressLine1);
+            CityLabel = GetFieldLabel(fields, ApiSettings.FormFields.TownCity);
+            CityHint = GetFieldHint(fields, ApiSettings.FormFields.TownCity);
+            PostcodeLabel = GetFieldLabel(fields, ApiSettings.FormFields.Postcode);
+            PostcodeHint = GetFieldHint(fields, ApiSettings.FormFields.Postcode);
 
             SaveDetailsLabel = "Remember Me";
 
-            CheckoutButtonLabel = GetFieldLabel(fields, ApiSettings.FormFields.CheckoutPayUsingCard);
+            CheckoutButtonLabel = GetFieldLabel(fields, ApiSettings.FormFields.BuyNow);
 
             // Assign static fields
             Amount = basketEntity.Basket?.Total ?? decimal.Zero;

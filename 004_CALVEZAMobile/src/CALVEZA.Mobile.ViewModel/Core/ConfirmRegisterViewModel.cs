@@ -134,12 +134,12 @@ namespace CALVEZA.Mobile.ViewModel.Core
       var settings = await applicationModel.Settings(false);
 
       var generalSettingsFields = GetFields(settings.FormFieldGroupItems, ApiSettings.FormFieldGroups.Login);
-      var loginSettingsFields   = GetFields(settings.FormFieldGroupItems, ApiSettings.FormFieldGroups.ConfirmRegister);
+      var loginSettingsFields   = GetFields(settings.FormFieldGroupItems, ApiSettings.FormFieldGroups.ConfirmRegistration);
 
-      PinHint           = GetFieldHint(generalSettingsFields, ApiSettings.FormFields.Password);
+      PinHint           = GetFieldHint(generalSettingsFields, ApiSettings.FormFields.Pin);
       ConfirmPinHint    = AppResources.Invite_ConfirmPin;
-      LoginCommandLabel = GetFieldLabel(loginSettingsFields, ApiSettings.FormFields.Invite);
-      MobileNumberHint  = GetFieldHint(generalSettingsFields, ApiSettings.FormFields.Username);
+      LoginCommandLabel = GetFieldLabel(loginSettingsFields, ApiSettings.FormFields.Button);
+      MobileNumberHint  = GetFieldHint(generalSettingsFields, ApiSettings.FormFields.MobileNumber);
 
       HelpButtonLabel   = AppResources.Login_Help;
       IsBusy            = false;

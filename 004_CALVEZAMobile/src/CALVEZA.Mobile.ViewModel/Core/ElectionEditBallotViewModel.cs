@@ -156,7 +156,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
             }
             else
             {
-                ShowViewModel<ElectionAbstainConfirmViewModel>(new { confirmationMessage = abstainMessage });
+                ShowViewModel<ElectionAbstainConfirmViewModel>(new { message = abstainMessage });
             }
         }
 

@@ -170,7 +170,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
         {
             Election.Instance.CurrentElectionPost = electionPost;
 
-            if (ElectionItem.StatusValue == ElectionStatusValue.Open && electionPost.Status == VoterStatusType.Eligible)
+            if (ElectionItem.StatusValue == ElectionStatusValue.PollingOpen && electionPost.Status == VoterStatusType.Eligible)
             {
                 if (ElectionItem.TermsRequireAcceptance)
                 {
@@ -178,7 +178,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
                 }
                 else if (!ElectionItem.ReviewedProfile)
                 {
-                    ShowViewModel<ElectionProfileViewModel>(new { previouslyReviewed = true });
+                    ShowViewModel<ElectionProfileViewModel>(new { continueToBallot = true });
                 }
                 else
                 {

@@ -4,7 +4,6 @@ using System.Linq;
 using Cirrious.CrossCore;
 using CALVEZA.Mobile.Common;
 using CALVEZA.Mobile.Common.Cache;
-using CALVEZA.Mobile.Common.Download;
 using CALVEZA.Mobile.Common.Log;
 using CALVEZA.Mobile.Common.Resources;
 using CALVEZA.Mobile.Model;

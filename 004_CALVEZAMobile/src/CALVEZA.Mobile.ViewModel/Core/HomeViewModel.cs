@@ -9,7 +9,6 @@ using CALVEZA.Mobile.Common.Log;
 using CALVEZA.Mobile.Model;
 using CALVEZA.Mobile.Model.DataObjects;
 using CALVEZA.Mobile.ViewModel.DataObjects;
-using CALVEZA.Mobile.ViewModel.Exceptions;
 using CALVEZA.Mobile.ViewModel.Extensions;
 using CALVEZA.Mobile.ViewModel.Messages;
 

@@ -8,8 +8,6 @@ using CALVEZA.Mobile.Common.Log;
 using CALVEZA.Mobile.Model;
 using CALVEZA.Mobile.Model.DataObjects;
 using CALVEZA.Mobile.ViewModel.DataObjects;
-using CALVEZA.Mobile.ViewModel.Exceptions;
-using CALVEZA.Mobile.ViewModel.Helpers;
 using CALVEZA.Mobile.ViewModel.Messages;
 using CALVEZA.Mobile.ViewModel.Validation;
 using CALVEZA.Mobile.ViewModel.Extensions;
@@ -126,12 +124,12 @@ namespace CALVEZA.Mobile.ViewModel.Core
             // Retrieve the fields from the form fields for registration
             this.settings = await this.applicationModel.Settings(false);
 
-            var fieldItems = GetFields(this.settings.FormFieldGroupItems, ApiSettings.FormFieldGroups.Authentication);
-            this.PinLabel = GetFieldLabel(fieldItems, ApiSettings.FormFields.AuthenticationPinCode);
-            this.PinHint = GetFieldHint(fieldItems, ApiSettings.FormFields.AuthenticationPinCode);
-            this.IntroText = GetFieldGroupHelpText(this.settings.FormFieldGroupItems, ApiSettings.FormFieldGroups.Authentication);
-            this.CommandButtonLabel = GetFieldLabel(fieldItems, ApiSettings.FormFields.AuthenticationAuthenticate);
-            this.ReRegisterCommandLabel = GetFieldLabel(fieldItems, ApiSettings.FormFields.AuthenticationRegisterAgain);
+            var fieldItems = GetFields(this.settings.FormFieldGroupItems, ApiSettings.FormFieldGroups.Login);
+            this.PinLabel = GetFieldLabel(fieldItems, ApiSettings.FormFields.Pin);
+            this.PinHint = GetFieldHint(fieldItems, ApiSettings.FormFields.Pin);
+            this.IntroText = GetFieldGroupHelpText(this.settings.FormFieldGroupItems, ApiSettings.FormFieldGroups.Login);
+            this.CommandButtonLabel = GetFieldLabel(fieldItems, ApiSettings.FormFields.Button);
+            this.ReRegisterCommandLabel = GetFieldLabel(fieldItems, ApiSettings.FormFields.ReRegister);
             this.IsBusy = false;
         }
 

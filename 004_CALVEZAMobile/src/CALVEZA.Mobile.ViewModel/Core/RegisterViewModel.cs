@@ -278,30 +278,30 @@ namespace CALVEZA.Mobile.ViewModel.Core
 			IsBusy = true;
 
 			var registrationSettings = await applicationModel.Settings (false);
-			var fields = GetFields (registrationSettings.FormFieldGroupItems, ApiSettings.FormFieldGroups.Personal);
+			var fields = GetFields (registrationSettings.FormFieldGroupItems, ApiSettings.FormFieldGroups.Registration);
 
-			EmailAddressLabel = GetFieldLabel (fields, ApiSettings.FormFields.Email);
-			EmailAddressHint = GetFieldHint (fields, ApiSettings.FormFields.Email);
+			EmailAddressLabel = GetFieldLabel (fields, ApiSettings.FormFields.EmailAddress);
+			EmailAddressHint = GetFieldHint (fields, ApiSettings.FormFields.EmailAddress);
 			StudentIdLabel = GetFieldLabel (fields, ApiSettings.FormFields.StudentId);
 			StudentIdHint = GetFieldHint (fields, ApiSettings.FormFields.StudentId);
-			DateOfBirthLabel = GetFieldLabel (fields, ApiSettings.FormFields.Dob);
-			DateOfBirthHint = GetFieldHint (fields, ApiSettings.FormFields.Dob);
+			DateOfBirthLabel = GetFieldLabel (fields, ApiSettings.FormFields.DateOfBirth);
+			DateOfBirthHint = GetFieldHint (fields, ApiSettings.FormFields.DateOfBirth);
 			PinLabel = GetFieldLabel (fields, ApiSettings.FormFields.Pin);
 			PinHint = GetFieldHint (fields, ApiSettings.FormFields.Pin);
-			MobileNumberLabel = GetFieldLabel (fields, ApiSettings.FormFields.Mobile);
-			MobileNumberHint = GetFieldHint (fields, ApiSettings.FormFields.Mobile);
+			MobileNumberLabel = GetFieldLabel (fields, ApiSettings.FormFields.MobileNumber);
+			MobileNumberHint = GetFieldHint (fields, ApiSettings.FormFields.MobileNumber);
 			FirstNameLabel = GetFieldLabel (fields, ApiSettings.FormFields.FirstName);
 			FirstNameHint = GetFieldHint (fields, ApiSettings.FormFields.FirstName);
 			LastNameLabel = GetFieldLabel (fields, ApiSettings.FormFields.LastName);
 			LastNameHint = GetFieldHint (fields, ApiSettings.FormFields.LastName);
 			TermsAndConditionsLabel = GetFieldLabel (fields, ApiSettings.FormFields.TermsAndConditions);
 			TermsAndConditionsHint = GetFieldHint (fields, ApiSettings.FormFields.TermsAndConditions);
-			CommandButtonLabel = GetFieldLabel (fields, ApiSettings.FormFields.CommandButtonLabel);
+			CommandButtonLabel = GetFieldLabel (fields, ApiSettings.FormFields.Button);
 			DateOfBirth = DateTime.Now.AddYears (-18);
 
 			ShowFirstName = GetFieldVisibility (fields, ApiSettings.FormFields.FirstName);
 			ShowLastName = GetFieldVisibility (fields, ApiSettings.FormFields.LastName);
-			IntroText = GetFieldGroupHelpText (registrationSettings.FormFieldGroupItems, ApiSettings.FormFieldGroups.Personal);
+			IntroText = GetFieldGroupHelpText (registrationSettings.FormFieldGroupItems, ApiSettings.FormFieldGroups.Registration);
 
 			IsBusy = false;
 		}

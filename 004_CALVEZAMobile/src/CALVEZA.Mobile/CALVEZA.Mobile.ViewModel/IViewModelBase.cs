@@ -2,7 +2,7 @@ namespace CALVEZA.Mobile.ViewModel
 {
     using System.Collections.Generic;
     using CALVEZA.Mobile.Model.DataObjects;
-    using CALVEZA.Mobile.Model.DataObjects.ApiSettings;
+    using static CALVEZA.Mobile.Model.DataObjects.ApiSettings;
 
     public interface IViewModelBase
     {

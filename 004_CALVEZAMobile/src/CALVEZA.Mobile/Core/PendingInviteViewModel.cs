@@ -135,12 +135,12 @@ namespace CALVEZA.Mobile.ViewModel.Core
             var fields = GetFields(settings.FormFieldGroupItems,
                 ApiSettings.FormFieldGroups.RegisterPendingInvite);
 
-            IntroText = !string.IsNullOrEmpty(message) ? message : GetFieldLabel(fields, ApiSettings.FormFields.MessageLabel);
-            TryAgainCommandLabel = GetFieldLabel(fields, ApiSettings.FormFields.TryAgainCommandLabel);
-            HaveCodeCommandLabel = GetFieldLabel(fields, ApiSettings.FormFields.HaveCodeCommandLabel);
-            Title = GetFieldLabel(fields, ApiSettings.FormFields.ViewTitle);
+            IntroText = !string.IsNullOrEmpty(message) ? message : GetFieldLabel(fields, ApiSettings.FormFields.ConfirmationMessage);
+            TryAgainCommandLabel = GetFieldLabel(fields, ApiSettings.FormFields.TryAgainButton);
+            HaveCodeCommandLabel = GetFieldLabel(fields, ApiSettings.FormFields.HaveCodeButton);
+            Title = GetFieldLabel(fields, ApiSettings.FormFields.Title);
 
-            HelpButtonLabel = GetFieldLabel(fields, ApiSettings.FormFields.HelpLabel);
+            HelpButtonLabel = GetFieldLabel(fields, ApiSettings.FormFields.NeedHelpButton);
 
             CanEnterCode = false;
 
@@ -164,7 +164,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
             BusyMessage = AppResources.Waiting_General;
             IsBusy = true;
             CommandRaiseCanExecuteChanged(false);
-            ShowViewModel<InvitedViewModel>(new { email = validationCode });
+            ShowViewModel<InvitedViewModel>(new { code = validationCode });
             IsBusy = false;
             CommandRaiseCanExecuteChanged(true);
         }

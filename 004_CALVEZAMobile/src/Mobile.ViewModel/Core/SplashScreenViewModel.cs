@@ -53,7 +53,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
 
                 try
                 {
-                    Settings.DeviceNeedsVerification = await Cache.GetObjectLocal<bool>(CacheKeys.IsVerified.ToString());
+                    Settings.DeviceNeedsVerification = await Cache.GetObjectLocal<bool>(CacheKeys.DeviceNeedsVerification.ToString());
                 }
                 catch (Exception ex)
                 {

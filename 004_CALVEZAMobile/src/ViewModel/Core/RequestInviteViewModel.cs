@@ -268,15 +268,15 @@ namespace CALVEZA.Mobile.ViewModel.Core
             var apiSettings = await this.applicationModel.Settings(false);
 
             // Build field list
-            var dict = this.GetFields(apiSettings.FormFieldGroupItems, ApiSettings.FormFieldGroups.Member_Recognition);
+            var dict = this.GetFields(apiSettings.FormFieldGroupItems, ApiSettings.FormFieldGroups.RequestInvite);
 
             // Load fields and labels onto screen
-            this.SuppliedInfoLabel = this.GetFieldLabel(dict, ApiSettings.FormFields.Supplied_Info);
-            this.SuppliedInfoHint = this.GetFieldHint(dict, ApiSettings.FormFields.Supplied_Info);
-            this.RegisterButtonLabel = this.GetFieldLabel(dict, ApiSettings.FormFields.Invite_Apply_Button);
-            this.Title = this.GetFieldLabel(dict, ApiSettings.FormFields.Invite_Apply_Title);
-            this.IntroText = this.GetFieldGroupHelpText(apiSettings.FormFieldGroupItems, ApiSettings.FormFieldGroups.Member_Recognition);
-            this.HelpButtonLabel = this.GetFieldLabel(dict, ApiSettings.FormFields.Invite_Apply_Help_Button);
+            this.SuppliedInfoLabel = this.GetFieldLabel(dict, ApiSettings.FormFields.InfoTextBox);
+            this.SuppliedInfoHint = this.GetFieldHint(dict, ApiSettings.FormFields.InfoTextBox);
+            this.RegisterButtonLabel = this.GetFieldLabel(dict, ApiSettings.FormFields.SubmitButton);
+            this.Title = this.GetFieldLabel(dict, ApiSettings.FormFields.Title);
+            this.IntroText = this.GetFieldGroupHelpText(apiSettings.FormFieldGroupItems, ApiSettings.FormFieldGroups.RequestInvite);
+            this.HelpButtonLabel = this.GetFieldLabel(dict, ApiSettings.FormFields.NeedHelpButton);
 
             this.IsBusy = false;
         }
@@ -320,7 +320,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
                 // show pending invite page if successful
                 if (response.Success)
                 {
-                    this.ShowViewModel<PendingInviteViewModel>(new { authorizationMessage = response.SuccessMessage });
+                    this.ShowViewModel<PendingInviteViewModel>(new { message = response.SuccessMessage });
                 }
                 else
                 {

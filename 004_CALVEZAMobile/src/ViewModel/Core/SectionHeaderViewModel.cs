@@ -6,7 +6,6 @@ namespace CALVEZA.Mobile.ViewModel.Core
     using CALVEZA.Mobile.Common.Resources;
     using CALVEZA.Mobile.Model.Enumerations;
     using CALVEZA.Mobile.ViewModel.DataObjects;
-    using CALVEZA.Mobile.ViewModel.Interfaces;
 
     /// <summary>
     /// SectionHeaderViewModel
@@ -45,11 +44,11 @@ namespace CALVEZA.Mobile.ViewModel.Core
             this.SelfDefinitionCommandTitle = AppResources.Voting_Self_Definition_Button;
             
             // When voting is complete, set message
-            if (item.StatusValue == ElectionStatusValue.Active ||
-                item.StatusValue == ElectionStatusValue.Finalised ||
+            if (item.StatusValue == ElectionStatusValue.PollingOpen ||
+                item.StatusValue == ElectionStatusValue.ResultsFinal ||
                 item.StatusValue == ElectionStatusValue.Concede)
             {
-                if (item.Posts.Count(p => p.Status == VoterStatusType.Completed) == 0)
+                if (item.Posts.Count(p => p.Status == VoterStatusType.AlreadyVoted) == 0)
                 {
                     this.VotingCompleteMessage = item.VotingCompletionMessage;
                 }
@@ -63,13 +62,13 @@ namespace CALVEZA.Mobile.ViewModel.Core
         {
             get
             {
-                if (this.item.StatusValue == ElectionStatusValue.Nomination)
+                if (this.item.StatusValue == ElectionStatusValue.NominationsOpen)
                 {
                     return AppResources.How_To_Stand;
                 }
 
-                if (this.item.StatusValue == ElectionStatusValue.Active &&
-                    this.item.Posts.Count(p => p.Status == VoterStatusType.Completed) > 0)
+                if (this.item.StatusValue == ElectionStatusValue.PollingOpen &&
+                    this.item.Posts.Count(p => p.Status == VoterStatusType.AlreadyVoted) > 0)
                 {
                     return AppResources.Vote_Now;
                 }
@@ -156,7 +155,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
         /// </summary>
         internal void VoteCommandExecuted()
         {
-            if (this.item.StatusValue == ElectionStatusValue.Active)
+            if (this.item.StatusValue == ElectionStatusValue.PollingOpen)
             {
                 // Load the first ballot
                 Election.Instance.CurrentElectionPost = this.FirstEligiblePost;
@@ -167,7 +166,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
                 }
                 else if (!this.item.ReviewedProfile)
                 {
-                    this.ShowViewModel<ElectionProfileViewModel>(new { reviewProfileOnly = true });
+                    this.ShowViewModel<ElectionProfileViewModel>(new { continueToBallot = false });
                 }
                 else
                 {

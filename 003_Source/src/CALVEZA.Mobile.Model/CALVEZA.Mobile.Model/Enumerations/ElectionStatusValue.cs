@@ -59,5 +59,7 @@ namespace CALVEZA.Mobile.Model.Enumerations
         /// Election is now locked.
         /// </summary>
         Locked = 10,
+
+        Concede = 11,
     }
 }

@@ -12,5 +12,7 @@ namespace CALVEZA.Mobile.Model.Enumerations
         /// Referendum content type
         /// </summary>
         Referendum,
+
+        VoterPost,
     }
 }

@@ -9,5 +9,7 @@ namespace CALVEZA.Mobile.Model.Enumerations
         NotEligible,
 
         AlreadyVoted,
+
+        AssistedStaff,
     }
 }

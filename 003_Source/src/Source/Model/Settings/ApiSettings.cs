@@ -30,7 +30,10 @@ namespace CALVEZA.Mobile.Model.DataObjects
             RequestInvite,
             ConfirmRegistration,
             EmergencyContactInfo,
-            Delivery
+            Delivery,
+            Application,
+            MemberPreRegister,
+            RegisterPendingInvite
         }
 
         public enum FormFields
@@ -75,7 +78,9 @@ namespace CALVEZA.Mobile.Model.DataObjects
             ContactEmail,
             ContactName,
             ContactPhone,
-            Relationship
+            Relationship,
+            AppCancel,
+            MemberPreRegistrationCode
         }
     }
 }

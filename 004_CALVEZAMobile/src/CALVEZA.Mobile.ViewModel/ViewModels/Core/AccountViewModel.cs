@@ -1,7 +1,6 @@
 using System;
 using Cirrious.MvvmCross.ViewModels;
 using CALVEZA.Mobile.Common.Cache;
-using CALVEZA.Mobile.Common.Localisation;
 using CALVEZA.Mobile.Common.Log;
 using CALVEZA.Mobile.Model;
 using CALVEZA.Mobile.Model.DataObjects;

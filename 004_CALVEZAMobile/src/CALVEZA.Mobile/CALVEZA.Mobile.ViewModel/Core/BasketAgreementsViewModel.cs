@@ -164,7 +164,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
                     else
                     {
                         string messageText = status?.SubmissionRequirementStatus?.Message;
-                        ShowViewModel<BasketPopUpViewModel>(new {messageText});
+                        ShowViewModel<BasketPopUpViewModel>(new {message = messageText});
                     }
                 }
                 catch (Exception ex)

@@ -91,7 +91,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
             }
             else
             {
-                ShowViewModel<BasketPopUpViewModel>(new { messageText = AppResources.Checkout_ErrorUnknown });
+                ShowViewModel<BasketPopUpViewModel>(new { message = AppResources.Checkout_ErrorUnknown });
             }
 
             IsBusy = false;

@@ -124,12 +124,12 @@ namespace CALVEZA.Mobile.ViewModel.Core
                 }
                 else
                 {
-                    ShowViewModel<BasketPopUpViewModel>(new { messageText = basketUpdateResult?.Message });
+                    ShowViewModel<BasketPopUpViewModel>(new { message = basketUpdateResult?.Message });
                 }
             }
             else
             {
-                ShowViewModel<BasketPopUpViewModel>(new { messageText = AppResources.Mandatory_Fields_Empty });
+                ShowViewModel<BasketPopUpViewModel>(new { message = AppResources.Mandatory_Fields_Empty });
             }
 
             IsBusy = false;

@@ -14,7 +14,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
     using System.Collections.Generic;
     using System.Linq;
     using System.Threading.Tasks;
-    using CALVEZA.Mobile.Model.DataObjects.ApiSettings;
+    using static CALVEZA.Mobile.Model.DataObjects.ApiSettings;
 
     public abstract class ViewModelBase : MvxViewModel, IViewModelBase
     {
@@ -299,6 +299,18 @@ namespace CALVEZA.Mobile.ViewModel.Core
         }
 
         #endregion
+
+        protected T RaiseAndSetIfChanged<T>(ref T field, T value, System.Linq.Expressions.Expression<Func<T>> property = null,
+                                            [System.Runtime.CompilerServices.CallerMemberName] string propertyName = null)
+        {
+            if (EqualityComparer<T>.Default.Equals(field, value))
+            {
+                return value;
+            }
+            field = value;
+            RaisePropertyChanged(propertyName);
+            return value;
+        }
 
         public override void Start()
         {

@@ -10,6 +10,11 @@ namespace CALVEZA.Mobile.ViewModel.Validation
             Errors = errors;
         }
 
+        public ValidationResult(bool isValid, params ValidationError[] errors)
+            : this(isValid, (IEnumerable<ValidationError>)errors)
+        {
+        }
+
         public IEnumerable<ValidationError> Errors { get; private set; }
 
         public bool IsValid { get; private set; }

@@ -185,30 +185,30 @@ namespace CALVEZA.Mobile.ViewModel.Core
             var countries = await applicationModel.Countries(false);
             CountryOptions = countries;
 
-            var fields = GetFields(settings.FormFieldGroupItems, ApiSettings.FormFieldGroups.Delivery_Address_Form_Fields);
+            var fields = GetFields(settings.FormFieldGroupItems, ApiSettings.FormFieldGroups.Delivery);
 
-            NameLabel = GetFieldLabel(fields, ApiSettings.FormFields.Addressee_Name);
-            NameHint = GetFieldHint(fields, ApiSettings.FormFields.Addressee_Name);
+            NameLabel = GetFieldLabel(fields, ApiSettings.FormFields.Addressee);
+            NameHint = GetFieldHint(fields, ApiSettings.FormFields.Addressee);
             Name = basketFulfilment.DeliveryInformation?.Addressee;
 
-            AddressLine1Label = GetFieldLabel(fields, ApiSettings.FormFields.Address_Line_1);
-            AddressLine1Hint = GetFieldHint(fields, ApiSettings.FormFields.Address_Line_1);
+            AddressLine1Label = GetFieldLabel(fields, ApiSettings.FormFields.AddressLine1);
+            AddressLine1Hint = GetFieldHint(fields, ApiSettings.FormFields.AddressLine1);
             AddressLine1 = basketFulfilment.DeliveryInformation?.Address?.Line1;
 
-            AddressLine2Label = GetFieldLabel(fields, ApiSettings.FormFields.Address_Line_2);
-            AddressLine2Hint = GetFieldHint(fields, ApiSettings.FormFields.Address_Line_2);
+            AddressLine2Label = GetFieldLabel(fields, ApiSettings.FormFields.AddressLine2);
+            AddressLine2Hint = GetFieldHint(fields, ApiSettings.FormFields.AddressLine2);
             AddressLine2 = basketFulfilment.DeliveryInformation?.Address?.Line2;
 
-            AddressLine3Label = GetFieldLabel(fields, ApiSettings.FormFields.Address_Line_3);
-            AddressLine3Hint = GetFieldHint(fields, ApiSettings.FormFields.Address_Line_3);
+            AddressLine3Label = GetFieldLabel(fields, ApiSettings.FormFields.AddressLine3);
+            AddressLine3Hint = GetFieldHint(fields, ApiSettings.FormFields.AddressLine3);
             AddressLine3 = basketFulfilment.DeliveryInformation?.Address?.Line3;
 
-            PostcodeLabel = GetFieldLabel(fields, ApiSettings.FormFields.Address_Postcode);
-            PostcodeHint = GetFieldHint(fields, ApiSettings.FormFields.Address_Postcode);
+            PostcodeLabel = GetFieldLabel(fields, ApiSettings.FormFields.Postcode);
+            PostcodeHint = GetFieldHint(fields, ApiSettings.FormFields.Postcode);
             Postcode = basketFulfilment.DeliveryInformation?.Address?.Postcode;
 
-            CountryLabel = GetFieldLabel(fields, ApiSettings.FormFields.Address_Country);
-            CountryHint = GetFieldHint(fields, ApiSettings.FormFields.Address_Country);
+            CountryLabel = GetFieldLabel(fields, ApiSettings.FormFields.Country);
+            CountryHint = GetFieldHint(fields, ApiSettings.FormFields.Country);
 
             var countryCode = basketFulfilment.DeliveryInformation?.Address?.CountryCode;
 

@@ -273,7 +273,7 @@ namespace CALVEZA.Mobile.ViewModel.Extensions
                            Places = source.Places,
                            BallotType = source.BallotType,
                            HasManifesto = source.ManifestoOptions == null ? false : source.ManifestoOptions.HasManifesto,
-                           ManifestoViewType = source.ManifestoOptions == null ? ElectionManifestoViewType.Text : source.ManifestoOptions.ViewOption,
+                           ManifestoViewType = source.ManifestoOptions == null ? ElectionManifestoViewType.AppView : source.ManifestoOptions.ViewOption,
                            Rubric = source.Rubric,
                            AbstentionConfirmationText = source.AbstentionConfirmationText,
                            Candidates = source.Candidates.Select(x => x.MapToCandidateDto(baseUrl)).ToArray()

@@ -4,7 +4,6 @@ using Android.OS;
 using Android.Widget;
 using Cirrious.MvvmCross.Binding.BindingContext;
 using CALVEZA.Mobile.Android.Converter;
-using CALVEZA.Mobile.Android.Lib;
 using CALVEZA.Mobile.Android.UI;
 using CALVEZA.Mobile.Common.Resources;
 using CALVEZA.Mobile.ViewModel.Core;

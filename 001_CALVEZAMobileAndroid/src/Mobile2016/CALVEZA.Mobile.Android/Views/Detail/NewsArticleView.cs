@@ -10,7 +10,6 @@ using CALVEZA.Mobile.Android.Converter;
 using Android.Widget;
 using System.Windows.Input;
 using Android.Graphics;
-using CALVEZA.Mobile.Android.ObjectModel;
 using CALVEZA.Mobile.Common.Resources;
 using Android.Views;
 
@@ -29,15 +28,15 @@ namespace CALVEZA.Mobile.Android.Views.Detail
 			var shareMenu = menu.FindItem (Resource.Id.NewsDetailShareMenuItem);
 			shareMenu.SetOnMenuItemClickListener (this);
 
-			if (ViewModel.Content != null) {
-				shareMenu.SetVisible (!string.IsNullOrEmpty (ViewModel.Content.Url));
+			if (((NewsArticleViewModel)ViewModel).Content != null) {
+				shareMenu.SetVisible (!string.IsNullOrEmpty (((NewsArticleViewModel)ViewModel).Content.Url));
 			}
 			return true;
 		}
 
 		public bool OnMenuItemClick (IMenuItem menuItem)
 		{
-			((ICommand)ViewModel.ShareCommand).Execute (null);
+			((ICommand)((NewsArticleViewModel)ViewModel).ShareCommand).Execute (null);
 
 			return true;
 		}

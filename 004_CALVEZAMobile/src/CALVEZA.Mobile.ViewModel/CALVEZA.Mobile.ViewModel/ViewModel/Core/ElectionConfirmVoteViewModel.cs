@@ -9,7 +9,6 @@ using CALVEZA.Mobile.Model.DataObjects;
 using CALVEZA.Mobile.Common.Cache;
 using CALVEZA.Mobile.Model;
 using CALVEZA.Mobile.Common.Resources;
-using Cirrious.MvvmCross.Exceptions;
 
 namespace CALVEZA.Mobile.ViewModel.Core
 {

@@ -127,7 +127,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
     /// <param name="forceRefresh">if set to <c>true</c> [force refresh].</param>
     internal async void ExecuteLoadCommand(bool forceRefresh = false)
     {
-      await Cache.InvalidateLocal(CacheKeys.CacheEvents.ToString());
+      await Cache.InvalidateLocal(CacheKeys.GeoLocationEvents.ToString());
       IsRefreshing = false;
       Init();
     }

@@ -1,5 +1,4 @@
 using System;
-using Cirrious.CrossCore.Core;
 using Cirrious.MvvmCross.ViewModels;
 using CALVEZA.Mobile.Common.Cache;
 using CALVEZA.Mobile.Common.Log;
@@ -219,21 +218,21 @@ namespace CALVEZA.Mobile.ViewModel.Core
       var memberFields = this.GetFields(settings.FormFieldGroupItems, ApiSettings.FormFieldGroups.MemberPreRegister);
 
       IntroText = this.GetFieldGroupHelpText(settings.FormFieldGroupItems, ApiSettings.FormFieldGroups.MemberPreRegister);
-      PinLabel = this.GetFieldLabel(memberFields, ApiSettings.FormFields.MemberPin);
-      PinHint = this.GetFieldHint(memberFields, ApiSettings.FormFields.MemberPin);
+      PinLabel = this.GetFieldLabel(memberFields, ApiSettings.FormFields.Pin);
+      PinHint = this.GetFieldHint(memberFields, ApiSettings.FormFields.Pin);
       RegistrationCodeHint = this.GetFieldLabel(memberFields, ApiSettings.FormFields.MemberPreRegistrationCode);
       RegistrationCodeLabel = this.GetFieldHint(memberFields, ApiSettings.FormFields.MemberPreRegistrationCode);
-      ConfirmPinLabel = this.GetFieldLabel(memberFields, ApiSettings.FormFields.MemberPinConfirm);
-      ConfirmPinHint = this.GetFieldHint(memberFields, ApiSettings.FormFields.MemberPinConfirm);
-      MobileNumberLabel = this.GetFieldLabel(memberFields, ApiSettings.FormFields.MemberMobile);
-      MobileNumberHint = this.GetFieldHint(memberFields, ApiSettings.FormFields.MemberMobile);
-      Title = this.GetFieldLabel(memberFields, ApiSettings.FormFields.MemberMobileVerifyAccount);
+      ConfirmPinLabel = this.GetFieldLabel(memberFields, ApiSettings.FormFields.ConfirmPin);
+      ConfirmPinHint = this.GetFieldHint(memberFields, ApiSettings.FormFields.ConfirmPin);
+      MobileNumberLabel = this.GetFieldLabel(memberFields, ApiSettings.FormFields.MobileNumber);
+      MobileNumberHint = this.GetFieldHint(memberFields, ApiSettings.FormFields.MobileNumber);
+      Title = this.GetFieldLabel(memberFields, ApiSettings.FormFields.Title);
 
       var appFields = this.GetFields(settings.FormFieldGroupItems, ApiSettings.FormFieldGroups.Application);
 
-      HelpButtonLabel = this.GetFieldLabel(appFields, ApiSettings.FormFields.AppHelp);
+      HelpButtonLabel = this.GetFieldLabel(appFields, ApiSettings.FormFields.NeedHelpButton);
       CancelButtonLabel = this.GetFieldLabel(appFields, ApiSettings.FormFields.AppCancel);
-      CommandButtonLabel = this.GetFieldLabel(appFields, ApiSettings.FormFields.AppInvited);
+      CommandButtonLabel = this.GetFieldLabel(appFields, ApiSettings.FormFields.Button);
 
       IsBusy = false;
     }

@@ -6,26 +6,18 @@ using Android.Graphics;
 using Android.Net;
 using Android.OS;
 using Android.Text;
-using Android.Text.Method;
-using Android.Text.Style;
 using Android.Util;
 using Android.Views;
 using Android.Widget;
 using Cirrious.CrossCore;
 using Cirrious.MvvmCross.Binding.BindingContext;
-using Cirrious.MvvmCross.Plugins.File;
 using CALVEZA.Mobile.Android.Converter;
-using CALVEZA.Mobile.Android.CustomStyles;
 using CALVEZA.Mobile.Android.Fragments;
 using CALVEZA.Mobile.Android.Helpers;
 using CALVEZA.Mobile.Android.UI;
-using CALVEZA.Mobile.Android.Views.Pages;
 using CALVEZA.Mobile.Common;
 using CALVEZA.Mobile.Common.Resources;
 using CALVEZA.Mobile.ViewModel.Core;
-using CALVEZA.Mobile.ViewModel.Enums;
-using CALVEZA.Mobile.ViewModel.Pages;
-using Android.Support.V7.Widget;
 namespace CALVEZA.Mobile.Android.Views
 .Auth
 {

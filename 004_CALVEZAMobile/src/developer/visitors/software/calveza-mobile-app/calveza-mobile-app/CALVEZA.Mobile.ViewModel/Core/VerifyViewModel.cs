@@ -99,7 +99,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
 
             var fields = GetFields(settings.FormFieldGroupItems, ApiSettings.FormFieldGroups.Verify);
 
-            CommandLabel = GetFieldLabel(fields, ApiSettings.FormFields.ValidateCode);
+            CommandLabel = GetFieldLabel(fields, ApiSettings.FormFields.Button);
 
             ValidateCodeLabel = GetFieldLabel(fields, ApiSettings.FormFields.ValidationCode);
 

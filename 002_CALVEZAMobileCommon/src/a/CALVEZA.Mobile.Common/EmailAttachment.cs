@@ -1,0 +1,6 @@
+namespace CALVEZA.Mobile.Common
+{
+    public class EmailAttachment
+    {
+    }
+}

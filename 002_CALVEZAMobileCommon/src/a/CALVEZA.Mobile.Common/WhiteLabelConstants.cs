@@ -1,0 +1,11 @@
+using System;
+
+namespace CALVEZA.Mobile.Common
+{
+    public static class WhiteLabelConstants
+    {
+        public static readonly string ApiBaseUrl = Environment.GetEnvironmentVariable("CALVEZA_API_URL") ?? "http://127.0.0.1:5080";
+
+        public const string ApiKey = "CALVEZA-Mobile";
+    }
+}

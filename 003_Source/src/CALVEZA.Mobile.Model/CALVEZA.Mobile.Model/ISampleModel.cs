@@ -1,0 +1,6 @@
+namespace CALVEZA.Mobile.Model
+{
+    public interface ISampleModel : IModelBase
+    {
+    }
+}

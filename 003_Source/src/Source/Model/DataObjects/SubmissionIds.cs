@@ -1,0 +1,7 @@
+namespace CALVEZA.Mobile.Model.DataObjects
+{
+    public enum SubmissionIds
+    {
+        NextOfKin,
+    }
+}

@@ -1,0 +1,6 @@
+namespace CALVEZA.Mobile.ViewModel.Service
+{
+    public interface ILocationService
+    {
+    }
+}

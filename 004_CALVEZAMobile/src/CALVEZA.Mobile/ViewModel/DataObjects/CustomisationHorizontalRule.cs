@@ -1,0 +1,6 @@
+namespace CALVEZA.Mobile.ViewModel.DataObjects
+{
+    public class CustomisationHorizontalRule : ICustomisationListItem
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace CALVEZA.Mobile.ViewModel.DataObjects
+{
+    public class ParameterId
+    {
+        public int Id { get; set; }
+    }
+}
