@@ -12,8 +12,8 @@ using Android.Views;
 
 namespace Android.Content.PM
 {
-    public enum ScreenOrientation { Unspecified, Portrait, Landscape, Sensor }
-    public enum LaunchMode { Multiple, SingleTop, SingleTask, SingleInstance }
+    public enum ScreenOrientation { Unspecified, Portrait }
+    public enum LaunchMode { Multiple, SingleTask }
 }
 
 namespace Android.OS
@@ -41,13 +41,12 @@ namespace Android.Content.Res
     public class Resources
     {
         public Util.DisplayMetrics DisplayMetrics { get; } = new Util.DisplayMetrics();
-        public string GetString(int id) => Os.Text("@string/" + Os.ResourceName(id).name);
     }
 }
 
 namespace Android.Net
 {
-    // scheme://authority/path?query
+    // scheme://authority/path
     public class Uri
     {
         private readonly string text;
@@ -67,8 +66,6 @@ namespace Android.Net
                 return end < 0 ? rest : rest.Substring(0, end);
             }
         }
-        public string Authority => System.Uri.UnescapeDataString(EncodedAuthority ?? "");
-        public string Host => EncodedAuthority?.Split('@').Last().Split(':')[0];
         public override string ToString() => text;
     }
 }
@@ -76,22 +73,19 @@ namespace Android.Net
 namespace Android.Content
 {
     [Flags]
-    public enum ActivityFlags { NewTask = 0x10000000, ClearTop = 0x4000000, ClearTask = 0x8000, NoHistory = 0x40000000, SingleTop = 0x20000000 }
+    public enum ActivityFlags { NewTask = 0x10000000 }
 
     public class Context
     {
         public virtual Context ApplicationContext => Os.ApplicationContext;
         public Resources Resources { get; } = new Resources();
         public void StartActivity(Intent intent) => Os.StartActivity(intent);
-        public void StartActivity(Type type) => StartActivity(new Intent(this, type));
-        public string GetString(int resId) => Resources.GetString(resId);
     }
 
     public class Intent
     {
         public const string ActionView = "android.intent.action.VIEW", ActionSend = "android.intent.action.SEND",
-            ActionSendto = "android.intent.action.SENDTO", ActionInsert = "android.intent.action.INSERT", ActionEdit = "android.intent.action.EDIT",
-            ActionMain = "android.intent.action.MAIN", ActionDial = "android.intent.action.DIAL", ActionChooser = "android.intent.action.CHOOSER",
+            ActionInsert = "android.intent.action.INSERT", ActionMain = "android.intent.action.MAIN", ActionChooser = "android.intent.action.CHOOSER",
             CategoryDefault = "android.intent.category.DEFAULT", CategoryBrowsable = "android.intent.category.BROWSABLE",
             CategoryHome = "android.intent.category.HOME", CategoryLauncher = "android.intent.category.LAUNCHER",
             ExtraEmail = "android.intent.extra.EMAIL", ExtraCc = "android.intent.extra.CC", ExtraSubject = "android.intent.extra.SUBJECT",
@@ -112,8 +106,6 @@ namespace Android.Content
         public Type Component { get; private set; }
         internal object Request;
 
-        public Intent SetAction(string action) { Action = action; return this; }
-        public Intent SetData(Net.Uri uri) { Data = uri; return this; }
         public Intent SetType(string type) { Type = type; return this; }
         public Intent AddCategory(string category) { Categories.Add(category); return this; }
         public Intent SetFlags(ActivityFlags flags) { Flags = flags; return this; }
@@ -122,9 +114,6 @@ namespace Android.Content
         public Intent PutExtra(string name, string value) => Put(name, value);
         public Intent PutExtra(string name, string[] value) => Put(name, value);
         public Intent PutExtra(string name, long value) => Put(name, value);
-        public Intent PutExtra(string name, int value) => Put(name, value);
-        public Intent PutExtra(string name, bool value) => Put(name, value);
-        public string GetStringExtra(string name) => Extras.TryGetValue(name, out var value) ? value as string : null;
         private Intent Put(string name, object value) { Extras[name] = value; return this; }
 
         public static Intent CreateChooser(Intent target, string title) => new Intent(ActionChooser).Put(ExtraIntent, target).Put(ExtraTitle, title);
@@ -147,7 +136,6 @@ namespace Android.App
         public string Label { get; set; }
         public bool MainLauncher { get; set; }
         public string Theme { get; set; }
-        public string Icon { get; set; }
         public bool NoHistory { get; set; }
         public ScreenOrientation ScreenOrientation { get; set; }
         public LaunchMode LaunchMode { get; set; }
@@ -160,12 +148,6 @@ namespace Android.App
         public string[] Actions { get; }
         public string[] Categories { get; set; }
         public string DataScheme { get; set; }
-        public string DataHost { get; set; }
-    }
-
-    public class Application : Context
-    {
-        public static Context Context => Os.ApplicationContext;
     }
 
     public class Activity : Context
@@ -179,41 +161,22 @@ namespace Android.App
         public IMenu OptionsMenu { get; private set; }
         public FragmentManager FragmentManager => fragmentManager ?? (fragmentManager = new FragmentManager(this));
         public MenuInflater MenuInflater => new MenuInflater();
-        public LayoutInflater LayoutInflater => new LayoutInflater(this);
 
-        public virtual void SetContentView(int layoutResId) => SetContentView(LayoutInflater.Inflate(layoutResId, null));
+        public virtual void SetContentView(int layoutResId) => SetContentView(LayoutXml.Inflate(this, layoutResId, null, false, null));
         public void SetContentView(View view) { ContentView = view; }
         public T FindViewById<T>(int id) where T : View => ContentView?.FindViewById<T>(id);
-        public View FindViewById(int id) => FindViewById<View>(id);
 
         public void Finish() { IsFinishing = true; Os.Finish(this); }
-        public void RunOnUiThread(Action action) => Os.Looper.Send(_ => action(), null);
-        public void InvalidateOptionsMenu()
+        internal void CreateOptionsMenu()
         {
             var menu = new Menu();
             OptionsMenu = OnCreateOptionsMenu(menu) ? menu : null;
         }
 
         protected internal virtual void OnCreate(Bundle savedInstanceState) { }
-        protected internal virtual void OnStart() { }
-        protected internal virtual void OnResume() { }
-        protected internal virtual void OnPause() { }
         protected internal virtual void OnDestroy() { }
-        protected internal virtual void OnNewIntent(Intent intent) { }
         public virtual void OnBackPressed() => Finish();
         public virtual bool OnCreateOptionsMenu(IMenu menu) => false;
-        public virtual bool OnOptionsItemSelected(IMenuItem item) => false;
-    }
-}
-
-namespace Android
-{
-    public static class Resource
-    {
-        public static class Id
-        {
-            public const int Home = 16908332;
-        }
     }
 }
 
@@ -226,10 +189,7 @@ namespace Android.Support.V7.App
 
         public string Title { get => activity.Title; set => activity.Title = value; }
         public bool IsShowing { get; private set; } = true;
-        public bool HomeAsUp { get; private set; }
         public void Hide() => IsShowing = false;
-        public void Show() => IsShowing = true;
-        public void SetDisplayHomeAsUpEnabled(bool enabled) => HomeAsUp = enabled;
     }
 
     public class AppCompatActivity : Android.App.Activity
@@ -252,7 +212,7 @@ namespace Android.Provider
 
         public static class EventsColumns
         {
-            public const string Title = "title", EventLocation = "eventLocation", Description = "description";
+            public const string Title = "title", EventLocation = "eventLocation";
         }
     }
 }

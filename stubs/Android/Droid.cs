@@ -40,11 +40,9 @@ namespace Cirrious.MvvmCross.Droid.Platform
             foreach (var type in GetType().Assembly.GetTypes().Where(t => typeof(IMvxValueConverter).IsAssignableFrom(t) && !t.IsAbstract && t.GetConstructor(Type.EmptyTypes) != null))
                 MvxBinder.RegisterConverter(type.Name.Replace("ValueConverter", "").Replace("Converter", ""), (IMvxValueConverter)Activator.CreateInstance(type));
             CreateApp().Initialize();
-            InitializeLastChance();
         }
 
         protected virtual void InitializeFirstChance() { }
-        protected virtual void InitializeLastChance() { }
         protected abstract MvxApplication CreateApp();
 
         // the app's Setup (the class deriving from MvxAndroidSetup), run once
@@ -93,8 +91,7 @@ namespace Cirrious.MvvmCross.Droid.Views
         public MvxActivity() { BindingContext = new MvxAndroidBindingContext(this); }
 
         public IMvxBindingContext BindingContext { get; set; }
-        public object DataContext { get => BindingContext.DataContext; set => BindingContext.DataContext = value; }
-        public IMvxViewModel ViewModel { get => DataContext as IMvxViewModel; set => DataContext = value; }
+        public IMvxViewModel ViewModel { get => BindingContext.DataContext as IMvxViewModel; set => BindingContext.DataContext = value; }
 
         // the view model of the request that started it; started without one (a deep link), XxxView gets a fresh XxxViewModel
         protected internal override void OnCreate(Bundle savedInstanceState)
@@ -116,7 +113,7 @@ namespace Cirrious.MvvmCross.Droid.Views
             ViewModel = Mvx.Resolve<IMvxViewModelLoader>().LoadViewModel(request, null);
         }
 
-        public override void SetContentView(int layoutResId) => SetContentView(this.BindingInflate(layoutResId, null));
+        public override void SetContentView(int layoutResId) => SetContentView(((IMvxAndroidBindingContext)BindingContext).BindingInflate(layoutResId, null));
 
         protected internal override void OnDestroy()
         {
@@ -129,31 +126,16 @@ namespace Cirrious.MvvmCross.Droid.Views
     public class MvxSplashScreenActivity : MvxActivity
     {
         private readonly int resourceId;
-        public MvxSplashScreenActivity() { }
         public MvxSplashScreenActivity(int resourceId) { this.resourceId = resourceId; }
 
         protected internal override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
-            if (resourceId != 0) SetContentView(resourceId);
+            SetContentView(resourceId);
             TriggerFirstNavigate();
         }
 
         protected virtual void TriggerFirstNavigate() => Mvx.Resolve<IMvxAppStart>().Start();
-    }
-}
-
-namespace Cirrious.MvvmCross.Droid.FullFragging
-{
-    public class MvxFragment : Fragment, IMvxBindingContextOwner
-    {
-        public MvxFragment() { BindingContext = new MvxAndroidBindingContext(); }
-
-        public IMvxBindingContext BindingContext { get; set; }
-        public object DataContext { get => BindingContext.DataContext; set => BindingContext.DataContext = value; }
-        public IMvxViewModel ViewModel { get => DataContext as IMvxViewModel; set => DataContext = value; }
-
-        public override void OnDestroy() { BindingContext.ClearAllBindings(); base.OnDestroy(); }
     }
 }
 
@@ -174,11 +156,6 @@ namespace Cirrious.MvvmCross.Binding.Droid.BindingContext
             LayoutXml.Inflate(context ?? (Context)Os.Top ?? Os.ApplicationContext, resourceId, viewGroup, attachToRoot, this);
     }
 
-    public static class MvxAndroidBindingContextOwnerExtensions
-    {
-        public static View BindingInflate(this IMvxBindingContextOwner owner, int resourceId, ViewGroup viewGroup, bool attachToRoot = false) =>
-            ((IMvxAndroidBindingContext)owner.BindingContext).BindingInflate(resourceId, viewGroup, attachToRoot);
-    }
 }
 
 namespace Cirrious.MvvmCross.Binding.Droid.Views
@@ -189,12 +166,9 @@ namespace Cirrious.MvvmCross.Binding.Droid.Views
         private IEnumerable itemsSource;
         private int itemTemplateId;
 
-        public MvxAdapter(Context context) : this(context, null) { }
-        public MvxAdapter(Context context, IMvxAndroidBindingContext bindingContext) { Context = context; BindingContext = bindingContext; }
+        private readonly Context context;
+        public MvxAdapter(Context context, IMvxAndroidBindingContext bindingContext = null) { this.context = context; }
 
-        public Context Context { get; }
-        public IMvxAndroidBindingContext BindingContext { get; }
-        public int DropDownItemTemplateId { get; set; }
         public int ItemTemplateId { get => itemTemplateId; set { itemTemplateId = value; NotifyDataSetChanged(); } }
 
         public virtual IEnumerable ItemsSource
@@ -214,7 +188,7 @@ namespace Cirrious.MvvmCross.Binding.Droid.Views
         public override View GetView(int position, View convertView, ViewGroup parent) => GetBindableView(convertView, GetRawItem(position), ItemTemplateId);
 
         protected virtual View GetBindableView(View convertView, object dataContext, int templateId) =>
-            templateId == 0 ? new TextView(Context) { Text = dataContext?.ToString() } : new MvxListItemView(Context, templateId, dataContext);
+            templateId == 0 ? new TextView(context) { Text = dataContext?.ToString() } : new MvxListItemView(context, templateId, dataContext);
 
         private void Changed(object sender, NotifyCollectionChangedEventArgs e) => NotifyDataSetChanged();
     }
@@ -224,11 +198,10 @@ namespace Cirrious.MvvmCross.Binding.Droid.Views
         public MvxListItemView(Context context, int templateId, object source) : base(context)
         {
             BindingContext = new MvxAndroidBindingContext(context, source);
-            this.BindingInflate(templateId, this, true);
+            ((IMvxAndroidBindingContext)BindingContext).BindingInflate(templateId, this, true);
         }
 
         public IMvxBindingContext BindingContext { get; set; }
-        public object DataContext { get => BindingContext.DataContext; set => BindingContext.DataContext = value; }
     }
 
     public class MvxListView : ListView
@@ -252,7 +225,6 @@ namespace Cirrious.MvvmCross.Binding.Droid.Views
         public IEnumerable ItemsSource { get => Adapter.ItemsSource; set => Adapter.ItemsSource = value; }
         public int ItemTemplateId { get => Adapter.ItemTemplateId; set => Adapter.ItemTemplateId = value; }
         public ICommand ItemClick { get; set; }
-        public ICommand ItemLongClick { get; set; }
 
         // a tap on row `position`: ItemClick runs with its item
         public void TapItem(int position)
@@ -271,8 +243,6 @@ namespace Cirrious.MvvmCross.Binding.Droid.Views
         public MvxAdapter Adapter { get; set; }
         public IEnumerable ItemsSource { get => Adapter.ItemsSource; set => Adapter.ItemsSource = value; }
         public int ItemTemplateId { get => Adapter.ItemTemplateId; set => Adapter.ItemTemplateId = value; }
-        public int DropDownItemTemplateId { get => Adapter.DropDownItemTemplateId; set => Adapter.DropDownItemTemplateId = value; }
-        public ICommand HandleItemSelected { get; set; }
         public event EventHandler SelectedItemChanged;
 
         public object SelectedItem
@@ -282,11 +252,7 @@ namespace Cirrious.MvvmCross.Binding.Droid.Views
         }
 
         // the user picks option `position`
-        public void Select(int position)
-        {
-            SelectedItem = Adapter.GetRawItem(position);
-            if (HandleItemSelected?.CanExecute(SelectedItem) == true) HandleItemSelected.Execute(SelectedItem);
-        }
+        public void Select(int position) => SelectedItem = Adapter.GetRawItem(position);
     }
 
     public class MvxImageView : ImageView

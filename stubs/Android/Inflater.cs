@@ -44,12 +44,6 @@ namespace Android.Stub
         private static View Create(Context context, XElement element, IMvxBindingContext binding)
         {
             var name = element.Name.LocalName;
-            if (name == "include")
-            {
-                var included = Create(context, Os.Xml("layout", Os.ResourceId("Layout", Attr(element, "layout").Split('/').Last()), "axml"), binding);
-                if (Attr(element, "id") != null) included.Id = IdOf(Attr(element, "id"));
-                return included;
-            }
             var type = (name.Contains('.') ? AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(name)).FirstOrDefault(t => t != null) : null)
                 ?? (Widgets.TryGetValue(name.Split('.').Last(), out var widget) ? widget : null)
                 ?? throw new InvalidOperationException("Layout element <" + name + ">: no such view class");
@@ -65,12 +59,11 @@ namespace Android.Stub
             {
                 if (Attr(element, "text") != null) text.Text = Os.Text(Attr(element, "text"));
                 text.Hint = Os.Text(Attr(element, "hint"));
-                text.Password = (Attr(element, "inputType") ?? "").Contains("Password") || Attr(element, "password") == "true";
+                text.Password = (Attr(element, "inputType") ?? "").Contains("Password");
             }
             if (view is CompoundButton check) check.Checked = Attr(element, "checked") == "true";
-            foreach (var template in new[] { "MvxItemTemplate", "MvxDropDownItemTemplate" })
-                if (Attr(element, template) != null)
-                    type.GetProperty(template.Replace("Mvx", "") + "Id").SetValue(view, Os.ResourceId("Layout", Attr(element, template).Split('/').Last()));
+            if (Attr(element, "MvxItemTemplate") != null)
+                type.GetProperty("ItemTemplateId").SetValue(view, Os.ResourceId("Layout", Attr(element, "MvxItemTemplate").Split('/').Last()));
 
             if (view is ViewGroup group)
                 foreach (var child in element.Elements()) group.AddView(Create(context, child, binding));

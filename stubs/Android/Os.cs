@@ -19,14 +19,8 @@ namespace Android.Stub
     {
         private readonly BlockingCollection<(SendOrPostCallback, object)> queue = new BlockingCollection<(SendOrPostCallback, object)>();
         private int operations;
-        private Thread thread;
 
         public override void Post(SendOrPostCallback d, object state) => queue.Add((d, state));
-        public override void Send(SendOrPostCallback d, object state)
-        {
-            if (Thread.CurrentThread == thread) { d(state); return; }
-            using (var done = new ManualResetEventSlim()) { Post(s => { try { d(s); } finally { done.Set(); } }, state); done.Wait(); }
-        }
         public override void OperationStarted() => Interlocked.Increment(ref operations);
         public override void OperationCompleted() => Interlocked.Decrement(ref operations);
         public override SynchronizationContext CreateCopy() => this;
@@ -36,7 +30,6 @@ namespace Android.Stub
         public void RunUntilIdle(int quietMs = 100, int pendingMs = 5000)
         {
             var old = Current;
-            thread = Thread.CurrentThread;
             SetSynchronizationContext(this);
             try
             {
@@ -106,7 +99,7 @@ namespace Android.Stub
         {
             var type = intent.Component ?? (intent.Action == Intent.ActionView && intent.Data != null
                 ? App.GetTypes().FirstOrDefault(t => t.GetCustomAttributes<IntentFilterAttribute>().Any(f =>
-                    string.Equals(f.DataScheme, intent.Data.Scheme, StringComparison.OrdinalIgnoreCase) && (f.DataHost == null || f.DataHost == intent.Data.Host)))
+                    string.Equals(f.DataScheme, intent.Data.Scheme, StringComparison.OrdinalIgnoreCase)))
                 : null);
             if (type == null) { Sent.Add(intent.ToString()); return; }
             Looper.Post(_ => Launch(type, intent), null);
@@ -116,34 +109,26 @@ namespace Android.Stub
         {
             var attribute = type.GetCustomAttribute<ActivityAttribute>() ?? new ActivityAttribute();
             var existing = Stack.LastOrDefault(a => a.GetType() == type);
-            if (existing != null && (attribute.LaunchMode == Content.PM.LaunchMode.SingleTask || attribute.LaunchMode == Content.PM.LaunchMode.SingleInstance
-                || (attribute.LaunchMode == Content.PM.LaunchMode.SingleTop && existing == Top)))
+            // singleTask: the activity already running comes back to the top, those above it close
+            if (existing != null && attribute.LaunchMode == Content.PM.LaunchMode.SingleTask)
             {
                 while (Top != existing) Top.Finish();
                 existing.Intent = intent;
-                existing.OnNewIntent(intent);
-                existing.OnResume();
                 return;
             }
             var top = Top;
-            if (top != null) { top.OnPause(); if (top.GetType().GetCustomAttribute<ActivityAttribute>()?.NoHistory == true) Remove(top); }
+            if (top?.GetType().GetCustomAttribute<ActivityAttribute>()?.NoHistory == true) Remove(top);
             var activity = (Activity)Activator.CreateInstance(type);
             activity.Intent = intent;
             activity.Title = attribute.Label ?? "";
             Stack.Add(activity);
             activity.OnCreate(null);
-            if (activity.IsFinishing) return;
-            activity.OnStart();
-            activity.OnResume();
-            activity.InvalidateOptionsMenu();
+            if (!activity.IsFinishing) activity.CreateOptionsMenu();
         }
 
         internal static void Finish(Activity activity)
         {
-            if (!Stack.Contains(activity)) return;
-            var wasTop = activity == Top;
-            Remove(activity);
-            if (wasTop && Top != null) Looper.Post(_ => { if (Top != null && !Top.IsFinishing) { Top.OnResume(); } }, null);
+            if (Stack.Contains(activity)) Remove(activity);
         }
 
         private static void Remove(Activity activity)

@@ -38,8 +38,6 @@ namespace Android.Text
 {
     public class TextChangedEventArgs : EventArgs
     {
-        public TextChangedEventArgs(string text) { Text = text; }
-        public string Text { get; }
     }
 }
 
@@ -55,24 +53,19 @@ namespace Android.Views
         public Context Context { get; }
         public int Id { get; set; }
         public ViewGroup Parent { get; internal set; }
-        public object Tag { get; set; }
-        public virtual ViewStates Visibility { get; set; }
-        public virtual bool Enabled { get; set; } = true;
-        public float GetY() => y;
-        public void SetY(float value) => y = value;
-        private float y;
+        public ViewStates Visibility { get; set; }
+        public bool Enabled { get; set; } = true;
+        public float Y { get; private set; }
+        public void SetY(float value) => Y = value;
 
         public event EventHandler Click;
-        public event EventHandler LongClick;
         public bool Clickable => Click != null;
         public virtual bool PerformClick() { Click?.Invoke(this, EventArgs.Empty); return Click != null; }
-        public bool PerformLongClick() { LongClick?.Invoke(this, EventArgs.Empty); return LongClick != null; }
 
         // nothing is laid out: the visible rect is empty
         public bool GetLocalVisibleRect(Rect r) { r.Left = r.Top = r.Right = r.Bottom = 0; return Visibility == ViewStates.Visible; }
 
         public T FindViewById<T>(int id) where T : View => (T)Find(id);
-        public View FindViewById(int id) => Find(id);
         protected internal virtual View Find(int id) => Id == id ? this : null;
     }
 
@@ -86,7 +79,6 @@ namespace Android.Views
         public int ChildCount => children.Count;
         public View GetChildAt(int index) => children[index];
         public void AddView(View child) { child.Parent = this; children.Add(child); }
-        public void RemoveView(View child) { children.Remove(child); child.Parent = null; }
         public void RemoveAllViews() { children.ForEach(c => c.Parent = null); children.Clear(); }
         protected internal override View Find(int id) => base.Find(id) ?? children.Select(c => c.Find(id)).FirstOrDefault(v => v != null);
     }
@@ -95,8 +87,6 @@ namespace Android.Views
     {
         private readonly Context context;
         public LayoutInflater(Context context) { this.context = context; }
-        public static LayoutInflater From(Context context) => new LayoutInflater(context);
-        public View Inflate(int resource, ViewGroup root) => Inflate(resource, root, root != null);
         public View Inflate(int resource, ViewGroup root, bool attachToRoot) => LayoutXml.Inflate(context, resource, root, attachToRoot, null);
     }
 
@@ -111,7 +101,6 @@ namespace Android.Views
         string TitleFormatted { get; }
         bool IsVisible { get; }
         IMenuItem SetVisible(bool visible);
-        IMenuItem SetTitle(string title);
         IMenuItem SetOnMenuItemClickListener(IMenuItemOnMenuItemClickListener listener);
     }
 
@@ -119,9 +108,6 @@ namespace Android.Views
     {
         IMenuItem FindItem(int id);
         IMenuItem Add(int groupId, int itemId, int order, string title);
-        int Size();
-        IMenuItem GetItem(int index);
-        void Clear();
     }
 
     public class MenuItem : IMenuItem
@@ -131,7 +117,6 @@ namespace Android.Views
         public bool IsVisible { get; set; } = true;
         public IMenuItemOnMenuItemClickListener Listener { get; private set; }
         public IMenuItem SetVisible(bool visible) { IsVisible = visible; return this; }
-        public IMenuItem SetTitle(string title) { TitleFormatted = title; return this; }
         public IMenuItem SetOnMenuItemClickListener(IMenuItemOnMenuItemClickListener listener) { Listener = listener; return this; }
     }
 
@@ -140,9 +125,6 @@ namespace Android.Views
         public List<MenuItem> Items { get; } = new List<MenuItem>();
         public IMenuItem FindItem(int id) => Items.FirstOrDefault(i => i.ItemId == id);
         public IMenuItem Add(int groupId, int itemId, int order, string title) { var item = new MenuItem { ItemId = itemId, TitleFormatted = title }; Items.Add(item); return item; }
-        public int Size() => Items.Count;
-        public IMenuItem GetItem(int index) => Items[index];
-        public void Clear() => Items.Clear();
     }
 
     // reads Resources/menu/NAME.xml: <item android:id="@+id/x" android:title="..." android:visible="false"/>
@@ -169,7 +151,6 @@ namespace Android.Widget
     {
         private string text;
         public static Toast MakeText(Context context, string text, ToastLength duration) => new Toast { text = text };
-        public static Toast MakeText(Context context, int resId, ToastLength duration) => new Toast { text = context.GetString(resId) };
         public void Show() => Os.Toasts.Add(text);
     }
 
@@ -183,12 +164,6 @@ namespace Android.Widget
     {
         public FrameLayout(Context context) : base(context) { }
         public FrameLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
-    }
-
-    public class RelativeLayout : ViewGroup
-    {
-        public RelativeLayout(Context context) : base(context) { }
-        public RelativeLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
     }
 
     public class ScrollView : FrameLayout
@@ -207,14 +182,13 @@ namespace Android.Widget
         public virtual string Text
         {
             get => text;
-            set { if (text == (value ?? "")) return; text = value ?? ""; TextChanged?.Invoke(this, new TextChangedEventArgs(text)); }
+            set { if (text == (value ?? "")) return; text = value ?? ""; TextChanged?.Invoke(this, new TextChangedEventArgs()); }
         }
         public string Hint { get; set; }
         public string Error { get; set; }
         public PaintFlags PaintFlags { get; set; }
         public bool Password { get; set; }
         public event EventHandler<TextChangedEventArgs> TextChanged;
-        public void SetText(string value) => Text = value;
     }
 
     public class EditText : TextView
@@ -236,15 +210,13 @@ namespace Android.Widget
 
         public class CheckedChangeEventArgs : EventArgs
         {
-            public CheckedChangeEventArgs(bool isChecked) { IsChecked = isChecked; }
-            public bool IsChecked { get; }
         }
 
         private bool isChecked;
         public bool Checked
         {
             get => isChecked;
-            set { if (isChecked == value) return; isChecked = value; CheckedChange?.Invoke(this, new CheckedChangeEventArgs(value)); }
+            set { if (isChecked == value) return; isChecked = value; CheckedChange?.Invoke(this, new CheckedChangeEventArgs()); }
         }
         public event EventHandler<CheckedChangeEventArgs> CheckedChange;
         public override bool PerformClick() { Checked = !Checked; return base.PerformClick(); }
@@ -256,44 +228,16 @@ namespace Android.Widget
         public CheckBox(Context context, IAttributeSet attrs) : base(context, attrs) { }
     }
 
-    public class Switch : CompoundButton
-    {
-        public Switch(Context context) : base(context) { }
-        public Switch(Context context, IAttributeSet attrs) : base(context, attrs) { }
-    }
-
     public class ImageView : View
     {
         public ImageView(Context context) : base(context) { }
         public ImageView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public int ImageResource { get; private set; }
-        public void SetImageResource(int resId) => ImageResource = resId;
-    }
-
-    public class ImageButton : ImageView
-    {
-        public ImageButton(Context context) : base(context) { }
-        public ImageButton(Context context, IAttributeSet attrs) : base(context, attrs) { }
-    }
-
-    public class ProgressBar : View
-    {
-        public ProgressBar(Context context) : base(context) { }
-        public ProgressBar(Context context, IAttributeSet attrs) : base(context, attrs) { }
-    }
-
-    public class DatePicker : View
-    {
-        public DatePicker(Context context) : base(context) { }
-        public DateTime DateTime { get; set; } = DateTime.Today;
-        public void UpdateDate(int year, int monthOfYear, int dayOfMonth) => DateTime = new DateTime(year, monthOfYear + 1, dayOfMonth);
     }
 
     public abstract class BaseAdapter
     {
         internal event EventHandler Changed;
         public abstract int Count { get; }
-        public virtual long GetItemId(int position) => position;
         public abstract View GetView(int position, View convertView, ViewGroup parent);
         public void NotifyDataSetChanged() => Changed?.Invoke(this, EventArgs.Empty);
     }
@@ -324,8 +268,6 @@ namespace Android.Widget
             RemoveAllViews();
             for (var i = 0; adapter != null && i < adapter.Count; i++) AddView(adapter.GetView(i, null, this));
         }
-
-        public virtual void TapRow(int position) { }
     }
 
     public class Spinner : View
@@ -337,18 +279,9 @@ namespace Android.Widget
 
 namespace Android.Webkit
 {
-    public class WebSettings
-    {
-        public bool JavaScriptEnabled { get; set; }
-        public bool BuiltInZoomControls { get; set; }
-        public bool LoadWithOverviewMode { get; set; }
-        public bool UseWideViewPort { get; set; }
-    }
-
     public class WebViewClient
     {
         public virtual bool ShouldOverrideUrlLoading(WebView view, string url) => false;
-        public virtual void OnPageFinished(WebView view, string url) { }
     }
 
     // shows a page as text with its links numbered; an http(s) page is fetched
@@ -358,7 +291,6 @@ namespace Android.Webkit
         public WebView(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
         private WebViewClient client = new WebViewClient();
-        public WebSettings Settings { get; } = new WebSettings();
         public string Url { get; private set; }
         public string Page { get; private set; }
         public void SetWebViewClient(WebViewClient value) => client = value ?? new WebViewClient();
@@ -368,11 +300,9 @@ namespace Android.Webkit
             Url = url;
             try { Page = url.StartsWith("http") ? new HttpClient().GetStringAsync(url).GetAwaiter().GetResult() : ""; }
             catch (Exception e) { Page = "(page not loaded: " + e.Message + ")"; }
-            client.OnPageFinished(this, url);
         }
 
-        public void LoadData(string data, string mimeType, string encoding) { Url = null; Page = data; client.OnPageFinished(this, null); }
-        public void LoadDataWithBaseURL(string baseUrl, string data, string mimeType, string encoding, string historyUrl) { Url = baseUrl; Page = data; client.OnPageFinished(this, baseUrl); }
+        public void LoadDataWithBaseURL(string baseUrl, string data, string mimeType, string encoding, string historyUrl) { Url = baseUrl; Page = data; }
 
         public List<string> Links => Regex.Matches(Page ?? "", "href\\s*=\\s*[\"']([^\"']*)[\"']", RegexOptions.IgnoreCase).Select(m => m.Groups[1].Value).ToList();
         public string Text => Regex.Replace(Regex.Replace(Regex.Replace(Page ?? "", "<(script|style)[^>]*>.*?</\\1>", "", RegexOptions.Singleline | RegexOptions.IgnoreCase),

@@ -367,7 +367,7 @@ namespace CalvezaApi
         {
             foreach (var p in Posts)
                 if (p["Candidates"].AsArray().FirstOrDefault(c => Int(c["Id"]) == candidateId) is { } c)
-                    return Results.Ok(new { Id = candidateId, Name = Str(c["Name"]), Slate = c["Slate"], Post = new { Id = Int(p["Id"]), Title = Str(p["Title"]) }, Manifesto = c["Manifesto"] });
+                    return Results.Ok(new { Id = candidateId, Name = Str(c["Name"]), Slate = c["Slate"], Post = new { Id = Int(p["Id"]), Title = Str(p["Title"]), Name = Str(p["Title"]) }, Manifesto = c["Manifesto"] });
             return Results.NotFound();
         }
 

@@ -68,8 +68,7 @@ namespace Device
                 case "type":
                     var field = Find(args[0]);
                     var text = args.Length > 1 ? args[1] : "";
-                    if (field is DatePicker picker) picker.DateTime = DateTime.ParseExact(text, "yyyy-MM-dd", CultureInfo.InvariantCulture);
-                    else if (field is EditText edit && edit.Enabled) edit.Text = text;
+                    if (field is EditText edit && edit.Enabled) edit.Text = text;
                     else throw new InvalidOperationException(args[0] + " is not a field to type into");
                     break;
                 case "item":
@@ -87,10 +86,9 @@ namespace Device
                     break;
                 case "menu":
                     var activity = Os.Top ?? throw new InvalidOperationException("no app on screen");
-                    if (rest == "home") { activity.OnOptionsItemSelected(new Android.Views.MenuItem { ItemId = Android.Resource.Id.Home }); break; }
                     var item = (activity.OptionsMenu as Menu)?.Items.FirstOrDefault(i => i.IsVisible && string.Equals(Os.IdName(i.ItemId), rest, StringComparison.OrdinalIgnoreCase))
                         ?? throw new InvalidOperationException("no menu item " + rest);
-                    if (item.Listener?.OnMenuItemClick(item) != true) activity.OnOptionsItemSelected(item);
+                    item.Listener?.OnMenuItemClick(item);
                     break;
                 case "open":
                     Os.StartActivity(new Intent(Intent.ActionView, Android.Net.Uri.Parse(rest)));
@@ -109,7 +107,7 @@ namespace Device
                     push.GetMethod("RegisterDevice").Invoke(Mvx.Resolve(push), new object[] { rest });
                     break;
                 case "start":
-                    Os.StartLauncher();
+                    if (Os.Top == null) Os.StartLauncher();
                     break;
                 default:
                     throw new InvalidOperationException("unknown command " + verb);
@@ -146,7 +144,6 @@ namespace Device
                 var activityNames = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
                 Show(top.ContentView, "", "", screen, activityNames);
                 var items = (top.OptionsMenu as Menu)?.Items.Where(i => i.IsVisible).Select(i => Os.IdName(i.ItemId) + " (" + i.TitleFormatted + ")").ToList() ?? new List<string>();
-                if (bar?.HomeAsUp == true) items.Insert(0, "home");
                 if (items.Count > 0) screen.AppendLine("menu: " + string.Join(", ", items));
                 var dialogs = Os.Dialogs.Where(d => d.Context == top || !(d.Context is Activity)).ToList();
                 foreach (var dialog in dialogs) ShowDialog(dialog, screen);
@@ -161,8 +158,6 @@ namespace Device
         {
             if (dialog is ProgressDialog progress) { screen.AppendLine("busy: " + progress.Message); return; }
             screen.AppendLine("dialog: " + string.Join(" - ", new[] { dialog.Title, (dialog as AlertDialog)?.Message }.Where(s => !string.IsNullOrEmpty(s))));
-            if (dialog is DatePickerDialog date) { screen.AppendLine("  date: " + date.DatePicker.DateTime.ToString("yyyy-MM-dd")); names["date"] = date.DatePicker; }
-            Show(dialog.Content, "  ", "", screen, names);
             foreach (var (text, action) in dialog.Buttons)
             {
                 names[text] = (Action)(() => dialog.Tap(dialog.Buttons.FindIndex(b => b.text == text)));

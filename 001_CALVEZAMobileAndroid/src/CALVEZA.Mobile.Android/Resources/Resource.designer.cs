@@ -110,6 +110,62 @@ namespace CALVEZA.Mobile.Android
             public const int validationcode = 0x7f0a0060;
             public const int value = 0x7f0a0061;
             public const int webView = 0x7f0a0062;
+            public const int elections = 0x7f0a0700;
+            public const int posts = 0x7f0a0701;
+            public const int postSearch = 0x7f0a0702;
+            public const int hidePosts = 0x7f0a0703;
+            public const int vote = 0x7f0a0704;
+            public const int selfDefinition = 0x7f0a0705;
+            public const int candidates = 0x7f0a0706;
+            public const int member = 0x7f0a0707;
+            public const int updateProfile = 0x7f0a0708;
+            public const int castVote = 0x7f0a0709;
+            public const int abstain = 0x7f0a070a;
+            public const int editBallot = 0x7f0a070b;
+            public const int postInfo = 0x7f0a070c;
+            public const int resetBallot = 0x7f0a070d;
+            public const int moveUp = 0x7f0a070e;
+            public const int removeCandidate = 0x7f0a070f;
+            public const int confirmVote = 0x7f0a0710;
+            public const int clearBallot = 0x7f0a0711;
+            public const int news = 0x7f0a0400;
+            public const int newsSearchText = 0x7f0a0401;
+            public const int newsSearch = 0x7f0a0402;
+            public const int newsRefresh = 0x7f0a0403;
+            public const int events = 0x7f0a0404;
+            public const int eventsSearchText = 0x7f0a0405;
+            public const int eventsSearch = 0x7f0a0406;
+            public const int eventsRefresh = 0x7f0a0407;
+            public const int eventsNear = 0x7f0a0408;
+            public const int eventsNearRefresh = 0x7f0a0409;
+            public const int scanNow = 0x7f0a040a;
+            public const int currentPin = 0x7f0a0500;
+            public const int newPin = 0x7f0a0501;
+            public const int changePin = 0x7f0a0502;
+            public const int orgSearch = 0x7f0a0503;
+            public const int orgSearchGo = 0x7f0a0504;
+            public const int orgList = 0x7f0a0505;
+            public const int orgEmail = 0x7f0a0506;
+            public const int orgWebsite = 0x7f0a0507;
+            public const int orgFacebook = 0x7f0a0508;
+            public const int orgTwitter = 0x7f0a0509;
+            public const int orgShare = 0x7f0a050a;
+            public const int membershipList = 0x7f0a050b;
+            public const int purchaseList = 0x7f0a050c;
+            public const int tickets = 0x7f0a0600;
+            public const int memberships = 0x7f0a0601;
+            public const int basketItems = 0x7f0a0602;
+            public const int basketTotal = 0x7f0a0603;
+            public const int qtyMinus = 0x7f0a0604;
+            public const int qty = 0x7f0a0605;
+            public const int qtyPlus = 0x7f0a0606;
+            public const int removeItem = 0x7f0a0607;
+            public const int billingFirstName = 0x7f0a0608;
+            public const int billingLastName = 0x7f0a0609;
+            public const int billingEmail = 0x7f0a060a;
+            public const int billingCity = 0x7f0a060b;
+            public const int saveDetails = 0x7f0a060c;
+            public const int paymentDone = 0x7f0a060d;
         }
 
         public partial class Layout
@@ -146,6 +202,51 @@ namespace CALVEZA.Mobile.Android
             public const int View_PendingInvite = 0x7f03001d;
             public const int View_RequestInvite = 0x7f03001e;
             public const int WebviewView = 0x7f03001f;
+            public const int ElectionView = 0x7f030400;
+            public const int item_election = 0x7f030401;
+            public const int ElectionPostView = 0x7f030402;
+            public const int item_election_post = 0x7f030403;
+            public const int ElectionCandidatesView = 0x7f030404;
+            public const int item_election_candidate = 0x7f030405;
+            public const int ElectionManifestoView = 0x7f030406;
+            public const int ElectionTermsView = 0x7f030407;
+            public const int ElectionProfileView = 0x7f030408;
+            public const int item_self_definition = 0x7f030409;
+            public const int ElectionBallotView = 0x7f03040a;
+            public const int item_election_selected = 0x7f03040b;
+            public const int ElectionEditBallotView = 0x7f03040c;
+            public const int item_election_edit = 0x7f03040d;
+            public const int ElectionClearBallotView = 0x7f03040e;
+            public const int ElectionPostInfoView = 0x7f03040f;
+            public const int ElectionConfirmVoteView = 0x7f030410;
+            public const int item_election_vote = 0x7f030411;
+            public const int ElectionAbstainConfirmView = 0x7f030412;
+            public const int NewsView = 0x7f030100;
+            public const int EventsView = 0x7f030101;
+            public const int EventLocationServicesView = 0x7f030102;
+            public const int QrCodeScanView = 0x7f030103;
+            public const int HomeView = 0x7f030104;
+            public const int item_news = 0x7f030105;
+            public const int item_event = 0x7f030106;
+            public const int AccountView = 0x7f030200;
+            public const int ChangePinView = 0x7f030201;
+            public const int OrganisationsView = 0x7f030202;
+            public const int OrganisationDetailView = 0x7f030203;
+            public const int MembershipHistoryView = 0x7f030204;
+            public const int PurchaseHistoryView = 0x7f030205;
+            public const int PopUpView = 0x7f030206;
+            public const int item_organisation = 0x7f030207;
+            public const int item_committee_member = 0x7f030208;
+            public const int item_membership_history = 0x7f030209;
+            public const int item_purchase = 0x7f03020a;
+            public const int TicketSelectionView = 0x7f030300;
+            public const int item_ticket = 0x7f030301;
+            public const int MembershipSelectionView = 0x7f030302;
+            public const int item_membership = 0x7f030303;
+            public const int BasketView = 0x7f030304;
+            public const int item_basket = 0x7f030305;
+            public const int CheckoutView = 0x7f030306;
+            public const int SagePayView = 0x7f030307;
         }
 
         public partial class Menu
@@ -164,6 +265,7 @@ namespace CALVEZA.Mobile.Android
             public const int event_tickets = 0x7f060005;
             public const int no_internet = 0x7f060006;
             public const int share = 0x7f060007;
+            public const int terms = 0x7f060008;
         }
 
         public partial class Style

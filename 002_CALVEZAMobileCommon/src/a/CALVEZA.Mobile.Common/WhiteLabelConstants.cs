@@ -4,7 +4,7 @@ namespace CALVEZA.Mobile.Common
 {
     public static class WhiteLabelConstants
     {
-        public static readonly string ApiBaseUrl = Environment.GetEnvironmentVariable("CALVEZA_API_URL") ?? "http://127.0.0.1:5080";
+        public static string ApiBaseUrl => Environment.GetEnvironmentVariable("CALVEZA_API_URL") ?? "http://127.0.0.1:5080";
 
         public const string ApiKey = "CALVEZA-Mobile";
     }

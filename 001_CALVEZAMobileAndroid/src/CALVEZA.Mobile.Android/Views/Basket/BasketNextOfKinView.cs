@@ -1,6 +1,5 @@
 using System;
 using CALVEZA.Mobile.ViewModel.Core;
-using Cirrious.MvvmCross.Droid.FullFragging;
 using Android.App;
 using Cirrious.MvvmCross.Binding.Droid.BindingContext;
 using Cirrious.MvvmCross.Binding.BindingContext;

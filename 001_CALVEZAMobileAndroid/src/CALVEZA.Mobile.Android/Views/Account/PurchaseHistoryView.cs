@@ -1,0 +1,26 @@
+using Android.App;
+using Android.Content.PM;
+using Android.OS;
+using CALVEZA.Mobile.Common.Resources;
+using CALVEZA.Mobile.ViewModel.Core;
+using Cirrious.MvvmCross.Binding.BindingContext;
+
+namespace CALVEZA.Mobile.Android.Views.Account
+{
+    [Activity(ScreenOrientation = ScreenOrientation.Portrait)]
+    public class PurchaseHistoryView : ViewBase
+    {
+        private UI.BindableProgress bindableProgress;
+
+        protected override void OnCreate(Bundle bundle)
+        {
+            base.OnCreate(bundle);
+            SetContentView(Resource.Layout.PurchaseHistoryView);
+            bindableProgress = new UI.BindableProgress(this, AppResources.Waiting_General);
+
+            var set = this.CreateBindingSet<PurchaseHistoryView, PurchaseHistoryViewModel>();
+            set.Bind(bindableProgress).For(p => p.Visible).To(vm => vm.IsBusy);
+            set.Apply();
+        }
+    }
+}

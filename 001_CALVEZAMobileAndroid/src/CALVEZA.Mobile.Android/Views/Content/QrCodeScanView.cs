@@ -1,0 +1,30 @@
+using Android.App;
+using Android.Content.PM;
+using Android.OS;
+using Android.Widget;
+using Cirrious.MvvmCross.Binding.BindingContext;
+using CALVEZA.Mobile.Android.Converter;
+using CALVEZA.Mobile.Android.UI;
+using CALVEZA.Mobile.Common.Resources;
+using CALVEZA.Mobile.ViewModel.Core;
+
+namespace CALVEZA.Mobile.Android.Views.Content
+{
+    [Activity(ScreenOrientation = ScreenOrientation.Portrait)]
+    public class QrCodeScanView : ViewBase
+    {
+        private BindableProgress bindableProgress;
+
+        protected override void OnCreate(Bundle bundle)
+        {
+            base.OnCreate(bundle);
+            SetContentView(Resource.Layout.QrCodeScanView);
+
+            var set = this.CreateBindingSet<QrCodeScanView, QrCodeScanViewModel>();
+            bindableProgress = new BindableProgress(this, AppResources.Waiting_General);
+            set.Bind(bindableProgress).For(p => p.Visible).To(vm => vm.IsBusy);
+            set.Bind(FindViewById<LinearLayout>(Resource.Id.noInternet)).For(p => p.Visibility).To(vm => vm.IsNoInternetConnection).WithConversion(new BoolVisibilityValueConverter(), null);
+            set.Apply();
+        }
+    }
+}
