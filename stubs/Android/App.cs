@@ -174,6 +174,7 @@ namespace Android.App
         }
 
         protected internal virtual void OnCreate(Bundle savedInstanceState) { }
+        protected internal virtual void OnResume() { }
         protected internal virtual void OnDestroy() { }
         public virtual void OnBackPressed() => Finish();
         public virtual bool OnCreateOptionsMenu(IMenu menu) => false;

@@ -25,28 +25,41 @@ namespace Android.Stub
         public override void OperationCompleted() => Interlocked.Decrement(ref operations);
         public override SynchronizationContext CreateCopy() => this;
 
-        // runs queued work until nothing is queued, no async void method is pending and nothing arrives for quietMs;
-        // pending work with no message for pendingMs (e.g. a wait for the camera) counts as idle
-        public void RunUntilIdle(int quietMs = 100, int pendingMs = 5000)
+        // runs queued work until the app is idle: nothing queued, no HTTP request in flight, no thread-pool work running and no async void
+        // method pending (one waiting for the user, e.g. for the camera, counts as idle), and so for quietMs. An HTTP request in flight is
+        // progress; other pending work with no message and no request for pendingMs counts as idle.
+        public void RunUntilIdle(Func<bool> waitingForUser = null, int quietMs = 100, int pendingMs = 5000)
         {
             var old = Current;
             SetSynchronizationContext(this);
             try
             {
-                DateTime lastItem = DateTime.UtcNow, lastBusy = lastItem;
+                DateTime lastProgress = DateTime.UtcNow, lastBusy = lastProgress;
                 while (true)
                 {
-                    if (queue.TryTake(out var item, 20)) { item.Item1(item.Item2); lastItem = lastBusy = DateTime.UtcNow; continue; }
+                    if (queue.TryTake(out var item, 10)) { item.Item1(item.Item2); lastProgress = lastBusy = DateTime.UtcNow; continue; }
                     var now = DateTime.UtcNow;
-                    if (Volatile.Read(ref operations) > 0 || Volatile.Read(ref Http.InFlight) > 0)
+                    if (Volatile.Read(ref Http.InFlight) > 0) lastProgress = lastBusy = now;
+                    else if (PoolBusy || Volatile.Read(ref operations) > 0 && waitingForUser?.Invoke() != true)
                     {
                         lastBusy = now;
-                        if ((now - lastItem).TotalMilliseconds > pendingMs) break;
+                        if ((now - lastProgress).TotalMilliseconds > pendingMs) break;
                     }
                     else if ((now - lastBusy).TotalMilliseconds > quietMs) break;
                 }
             }
             finally { SetSynchronizationContext(old); }
+        }
+
+        // work items queued or running on the thread pool (e.g. a response being read), besides this thread
+        private static bool PoolBusy
+        {
+            get
+            {
+                ThreadPool.GetMaxThreads(out var max, out _);
+                ThreadPool.GetAvailableThreads(out var free, out _);
+                return ThreadPool.PendingWorkItemCount > 0 || max - free > (Thread.CurrentThread.IsThreadPoolThread ? 1 : 0);
+            }
         }
     }
 
@@ -76,6 +89,7 @@ namespace Android.Stub
         public static readonly List<Dialog> Dialogs = new List<Dialog>();
         public static readonly List<string> Toasts = new List<string>(), Sent = new List<string>();
         public static bool SetupDone;
+        private static Activity resumed;
         public static Activity Top => Stack.LastOrDefault();
 
         public static void Reset(Assembly app)
@@ -86,6 +100,7 @@ namespace Android.Stub
             ApplicationContext = new Context();
             Stack.Clear(); Dialogs.Clear(); Toasts.Clear(); Sent.Clear();
             SetupDone = false;
+            resumed = null;
             resourceIds = null;
         }
 
@@ -124,7 +139,16 @@ namespace Android.Stub
             Stack.Add(activity);
             activity.OnCreate(null);
             if (!activity.IsFinishing) activity.CreateOptionsMenu();
+            Resume();
         }
+
+        // once the work that changed the stack is done, the top activity (if it changed) resumes: after its OnCreate, or when those above it closed
+        private static void Resume() => Looper.Post(_ =>
+        {
+            if (Top == null || Top == resumed) return;
+            resumed = Top;
+            resumed.OnResume();
+        }, null);
 
         internal static void Finish(Activity activity)
         {
@@ -136,6 +160,7 @@ namespace Android.Stub
             Stack.Remove(activity);
             Dialogs.RemoveAll(d => d.Context == activity);
             activity.OnDestroy();
+            Resume();
         }
 
         // ---- resources of the app: the Resource class and the embedded Resources/**

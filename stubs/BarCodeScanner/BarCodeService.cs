@@ -28,6 +28,8 @@ namespace Acr.MvvmCross.Plugins.BarCodeScanner
             return reading.Task;
         }
 
+        public bool Reading => reading != null;
+
         // the camera reads a text; false when no Read is waiting (the camera is closed)
         public bool Scan(string text)
         {

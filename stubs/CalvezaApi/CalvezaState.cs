@@ -298,7 +298,7 @@ namespace CalvezaApi
             var terms = Str(e["TermsText"]);
             return Results.Ok(new
             {
-                Id = id, Title = Str(e["Title"]), Description = Str(e["Description"]), HowToStandUrl = Str(e["HowToStandUrl"]), VotingCompletionMessage = Str(e["VotingCompletionMessage"]),
+                Id = id, Title = Str(e["Title"]), Description = Str(e["Description"]), HowToStandUrl = BaseUrl + Str(e["HowToStandUrl"]), VotingCompletionMessage = Str(e["VotingCompletionMessage"]),
                 ImageUrl = Str(e["ImageUrl"]), Polling = e["Polling"], Status = e["Status"], Terms = new { Text = terms },
                 TermsRequireAcceptance = terms != null && !TermsAccepted.Contains((s.Member.Id, id)), ReviewedProfile = Profiles.ContainsKey((s.Member.Id, id)),
                 Posts = PostsOf(id).Select(p => VoterStatus(s, e, p) is var v ? new

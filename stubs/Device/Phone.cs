@@ -46,11 +46,11 @@ namespace Device
             return Screen;
         }
 
-        // app code runs on the main looper until the app is idle
+        // app code runs on the main looper until the app is idle (a wait for the camera is the user's turn)
         private static void Run(Action action)
         {
             Os.Looper.Post(_ => action(), null);
-            Os.Looper.RunUntilIdle();
+            Os.Looper.RunUntilIdle(() => Mvx.CanResolve<IBarCodeService>() && (Mvx.Resolve<IBarCodeService>() as BarCodeService)?.Reading == true);
         }
 
         private void Execute(string command)

@@ -26,6 +26,12 @@ namespace CALVEZA.Mobile.Android.Views.Voting
 
             var search = FindViewById<EditText>(Resource.Id.postSearch);
             search.TextChanged += (s, e) => ((ElectionPostViewModel)ViewModel).SearchByText(search.Text);
+        }
+
+        // the posts again each time the screen shows: their voter status changes as votes are cast
+        protected override void OnResume()
+        {
+            base.OnResume();
             ((ElectionPostViewModel)ViewModel).ReloadData();
         }
     }

@@ -107,7 +107,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
 
         var events = await eventModel.EventsLocation(message.Latitude, message.Longitude);
 
-        NoContentLabel = AppResources.General_NoContent;
+        NoContentLabel = events.Any() ? string.Empty : AppResources.General_NoContent;
         Events = events.Select(x => Mappings.MapToEventListItemDto(x, settings.BaseUrl)).ToArray();
       }
       else

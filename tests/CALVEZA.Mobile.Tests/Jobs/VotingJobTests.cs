@@ -1,0 +1,68 @@
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace CALVEZA.Mobile.Tests.Jobs
+{
+    // Jobs 22 and 23 of JOBS.md: elections and their posts, voting.
+    public class VotingJobTests
+    {
+        [Fact]
+        public void Elections_PostsHideIneligibleAndSearch_CandidatesAndManifesto_HowToStand()
+        {
+            using var app = new JobApp();
+            app.SignIn();
+            var elections = app.Do("item menu Elections");
+            Assert.Contains("elections: list (3)", elections);
+            Assert.DoesNotContain("Referendum", elections);
+            var posts = app.Do("item elections Officer");
+            Assert.Contains("posts: list (2)", posts);
+            Assert.DoesNotContain("Women's Officer", posts);
+            Assert.Contains("Only open to those who define as Woman", app.Do("tap hidePosts"));
+            Assert.Contains("posts: list (1)", app.Do("type postSearch trust"));
+            app.Do("type postSearch");
+            Assert.Contains("== ElectionCandidatesView: Women's Officer", app.Do("item posts Women"));
+            Assert.Contains("Candidate for Women's Officer", app.Do("item candidates Emmeline"));
+            app.Do("back");
+            app.Do("back");
+            app.Do("back");
+            app.Do("item elections Sports");
+            Assert.Contains("send your nomination to the returning officer", app.Do("tap vote"));
+        }
+
+        [Fact]
+        public void Vote_PreferencesRecordedInOrder_NextPost_AbstainAndReset_BackToThePosts()
+        {
+            using var app = new JobApp();
+            app.SignIn();
+            app.Do("item content Officer Elections 2027");
+            Assert.Contains("== ElectionTermsView", app.Do("item posts Trustees"));
+            app.Do("tap accept");
+            app.Do("tap member#1");
+            Assert.Contains("== ElectionBallotView: Trustees", app.Do("tap updateProfile"));
+            foreach (var name in new[] { "Charles", "Florence", "Rosalind" }) app.Do("item candidates " + name);
+            app.Do("tap editBallot");
+            app.Do("tap moveUp#3");
+            app.Do("tap removeCandidate#1");
+            Assert.Contains("(2 places available)", app.Do("tap postInfo"));
+            app.Do("tap ok");
+            Assert.Matches(@"1\. 1\s+Rosalind Franklin\s+2\. 2\s+Florence Nightingale", app.Do("tap castVote"));
+            Assert.Contains("== ElectionBallotView: President", app.Do("tap confirmVote"));
+            var votes = app.Server.State.Votes;
+            Assert.Equal(new[] { 131, 132 }, votes.Single(v => v.Key.post == 13).Value.Candidates);
+
+            app.Do("tap abstain");
+            Assert.Contains("== ElectionBallotView: Women's Officer", app.Do("tap confirmVote"));
+            Assert.Empty(votes.Single(v => v.Key.post == 11).Value.Candidates);
+            app.Do("item candidates 1");
+            app.Do("tap editBallot");
+            app.Do("tap resetBallot");
+            Assert.Contains("list (0)", app.Do("tap clearBallot"));
+            app.Do("item candidates Millicent");
+            app.Do("tap castVote");
+            Assert.Contains("posts: list (0)", app.Do("tap confirmVote"));
+            Assert.Equal(3, Regex.Matches(app.Do("tap hidePosts"), "You have voted").Count);
+            Assert.Equal(new[] { 122 }, votes.Single(v => v.Key.post == 12).Value.Candidates);
+        }
+    }
+}
