@@ -25,41 +25,40 @@ namespace Android.Stub
         public override void OperationCompleted() => Interlocked.Decrement(ref operations);
         public override SynchronizationContext CreateCopy() => this;
 
-        // runs queued work until the app is idle: nothing queued, no HTTP request in flight, no thread-pool work running and no async void
-        // method pending (one waiting for the user, e.g. for the camera, counts as idle), and so for quietMs. An HTTP request in flight is
-        // progress; other pending work with no message and no request for pendingMs counts as idle.
+        // the app's work on other threads: what the looper starts (tasks, awaited reads, timers) carries this mark in its execution
+        // context; `working` counts the threads running marked work now (the looper's own thread included while it pumps)
+        private static int working;
+        private static readonly AsyncLocal<MainLooper> Mark = new AsyncLocal<MainLooper>(e =>
+        {
+            if ((e.PreviousValue == null) != (e.CurrentValue == null)) Interlocked.Add(ref working, e.CurrentValue != null ? 1 : -1);
+        });
+
+        // runs queued work until the app is idle: nothing queued, no HTTP request in flight, none of its work running on another thread,
+        // no async void method pending (one waiting for the user, e.g. for the camera, is the user's turn), and so for quietMs.
+        // Requests and work on other threads are progress (for up to 30 s without a message); other pending work for pendingMs is idle.
         public void RunUntilIdle(Func<bool> waitingForUser = null, int quietMs = 100, int pendingMs = 5000)
         {
             var old = Current;
             SetSynchronizationContext(this);
+            Mark.Value = this;
             try
             {
-                DateTime lastProgress = DateTime.UtcNow, lastBusy = lastProgress;
+                DateTime lastItem = DateTime.UtcNow, lastProgress = lastItem, lastBusy = lastItem;
                 while (true)
                 {
-                    if (queue.TryTake(out var item, 10)) { item.Item1(item.Item2); lastProgress = lastBusy = DateTime.UtcNow; continue; }
+                    if (queue.TryTake(out var item, 10)) { item.Item1(item.Item2); lastItem = lastProgress = lastBusy = DateTime.UtcNow; continue; }
                     var now = DateTime.UtcNow;
-                    if (Volatile.Read(ref Http.InFlight) > 0) lastProgress = lastBusy = now;
-                    else if (PoolBusy || Volatile.Read(ref operations) > 0 && waitingForUser?.Invoke() != true)
+                    if (Volatile.Read(ref Http.InFlight) > 0 || Volatile.Read(ref working) > 1)
                     {
                         lastBusy = now;
-                        if ((now - lastProgress).TotalMilliseconds > pendingMs) break;
+                        if ((now - lastItem).TotalSeconds < 30) lastProgress = now;
                     }
+                    else if (Volatile.Read(ref operations) > 0 && waitingForUser?.Invoke() != true) lastBusy = now;
                     else if ((now - lastBusy).TotalMilliseconds > quietMs) break;
+                    if ((now - lastProgress).TotalMilliseconds > pendingMs) break;
                 }
             }
-            finally { SetSynchronizationContext(old); }
-        }
-
-        // work items queued or running on the thread pool (e.g. a response being read), besides this thread
-        private static bool PoolBusy
-        {
-            get
-            {
-                ThreadPool.GetMaxThreads(out var max, out _);
-                ThreadPool.GetAvailableThreads(out var free, out _);
-                return ThreadPool.PendingWorkItemCount > 0 || max - free > (Thread.CurrentThread.IsThreadPoolThread ? 1 : 0);
-            }
+            finally { Mark.Value = null; SetSynchronizationContext(old); }
         }
     }
 
