@@ -390,7 +390,7 @@ namespace CalvezaApi
         List<(Product p, Custom c, int n, string key)> Asked(Basket b) => (from l in b.Lines let p = Products[l.Key] from c in p.Customisations
                                                                            from n in Enumerable.Range(1, c.IsPerItem ? l.Value : 1) select (p, c, n, $"{p.Id}/{c.CustomisationId}/{n}")).ToList();
         int Required(Basket b) => InBasket(b).Aggregate(0, (r, p) => r | p.Fulfilment);
-        decimal DeliveryCharge(Basket b) => b.SelectedOption == 2 ? Convert.ToDecimal(Data["DeliveryOptions"].AsArray().FirstOrDefault(o => Int(o["ProductId"]) == b.DeliveryProductId)?["UnitPrice"]?.GetValue<double>() ?? 0) : 0;
+        decimal DeliveryCharge(Basket b) => b.SelectedOption == 2 && (Required(b) & 2) != 0 ? Convert.ToDecimal(Data["DeliveryOptions"].AsArray().FirstOrDefault(o => Int(o["ProductId"]) == b.DeliveryProductId)?["UnitPrice"]?.GetValue<double>() ?? 0) : 0;
         bool CustomisationsValid(Basket b) => Asked(b).All(a => !a.c.IsRequired || !string.IsNullOrEmpty(b.Answers.GetValueOrDefault(a.key)));
         bool SubmissionsValid(Basket b) => InBasket(b).SelectMany(p => p.Agreements).All(b.Agreed.Contains)
             && (!InBasket(b).Any(p => p.EmergencyContact) || !string.IsNullOrWhiteSpace(Str(b.Contact?["Name"])) && !string.IsNullOrWhiteSpace(Str(b.Contact?["PhoneNumber"])));

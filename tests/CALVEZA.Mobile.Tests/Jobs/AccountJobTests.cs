@@ -43,7 +43,7 @@ namespace CALVEZA.Mobile.Tests.Jobs
             Assert.Contains("EMAIL=[students'@calveza.example]", Assert.Single(app.Phone.Sent));
             app.Do("tap orgShare");
             Assert.Contains("TEXT=\"Have a look at this https://calveza.example/1\"", Assert.Single(app.Phone.Sent));
-            Assert.Contains("webView: web https://twitter.com/calveza1", app.Do("tap orgTwitter"));
+            Assert.Contains("webView: web https://calveza.example/1", app.Do("tap orgWebsite"));
             app.Do("back");
             Assert.Contains("Students' Union membership", app.Do("tap buyNow"));
         }
