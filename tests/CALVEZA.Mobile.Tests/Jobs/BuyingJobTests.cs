@@ -38,6 +38,9 @@ namespace CALVEZA.Mobile.Tests.Jobs
             foreach (var step in new[] { "back", "back", "back", "back", "item menu Organisations", "item orgList Students' Union", "tap buyNow" })
                 app.Do(step);
             Assert.Contains("This item is already in your basket.", app.Do("tap add#1"));
+            foreach (var step in new[] { "back", "back", "back", "back", "item menu Events", "item events Ski Trip", "tap buyNow" })
+                app.Do(step);
+            Assert.Contains("You can buy at most 1 of Ski Trip place.", app.Do("tap add#1")); // a second one tops the quantity up
         }
 
         [Fact]

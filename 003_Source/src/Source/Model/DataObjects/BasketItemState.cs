@@ -11,6 +11,6 @@ namespace CALVEZA.Mobile.Model.DataObjects
 
     public static class MemberBasketItemStatus
     {
-        public const int NotProcessed = 0;
+        public const int NotProcessed = BasketItemState.Added; // in the basket, not yet bought
     }
 }
