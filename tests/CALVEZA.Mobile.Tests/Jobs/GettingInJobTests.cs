@@ -56,17 +56,29 @@ namespace CALVEZA.Mobile.Tests.Jobs
         }
 
         [Fact]
-        public void RequestInvite_PendingInvite_HaveACode_AcceptTheInvitationByDeepLink()
+        public void RequestInvite_ThenPendingInvite_TryAgainAndHaveACode()
         {
             using var app = new JobApp(InviteOnly);
+            Assert.Contains("== WebviewView", app.Do("tap help"));
+            app.Do("back");
             app.Do("type suppliedInfo S1001");
             Assert.Contains("== PendingInviteView", app.Do("tap request"));
             Assert.Single(app.Server.State.InviteRequests);
+            Assert.Contains("== RequestInviteView", app.Do("tap tryAgain"));
+            app.Do("tap request");
             Assert.Contains("== InvitedView", app.Do("tap haveCode"));
+        }
+
+        [Fact]
+        public void Invited_CodeFromTheDeepLink_WrongMobileRefused_ThenRoot()
+        {
+            using var app = new JobApp(InviteOnly);
             app.Do("open mslmobile-invite://INVITE42");
-            app.Do("type mobile 07700900002");
+            app.Do("type mobile 07700900009");
             app.Do("type pin 1234");
             app.Do("type confirmPin 1234");
+            Assert.Contains("Registration failed. Please try again.", app.Do("tap register"));
+            app.Do("type mobile 07700900002");
             Assert.Contains("== RootView", app.Do("tap register"));
             Assert.Single(app.Server.State.Sessions);
         }
