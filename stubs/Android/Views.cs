@@ -284,10 +284,9 @@ namespace Android.Webkit
         public virtual bool ShouldOverrideUrlLoading(WebView view, string url) => false;
     }
 
-    // a phone's browser without drawing: shows a page as text; its links and its forms' submit buttons are the targets a user taps
-    // (numbered from 1). http(s) pages are fetched (GET, or POST for a posted form) and redirects followed, after the caller's work.
-    // Every navigation but the app's own LoadUrl/LoadData is offered to the client first (a plain stand-in also offers a posted form).
-    // The one script it runs is a page's auto-post on load: `document.forms[N].submit()`.
+    // a phone's browser without drawing: shows a page as text; its links are the targets a user taps (numbered from 1).
+    // http(s) pages are fetched and redirects followed, after the caller's work. Every navigation but the app's own
+    // LoadUrl/LoadData is offered to the client first.
     public class WebView : Android.Views.View
     {
         private static readonly HttpClient Web = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false });
@@ -301,49 +300,21 @@ namespace Android.Webkit
         public string Page { get; private set; }
         public void SetWebViewClient(WebViewClient value) => client = value ?? new WebViewClient();
 
-        public void LoadUrl(string url) => Load(url, null);
-        public void LoadDataWithBaseURL(string baseUrl, string data, string mimeType, string encoding, string historyUrl) { Url = baseUrl; Show(data); }
+        public void LoadUrl(string url) => Load(url);
+        public void LoadDataWithBaseURL(string baseUrl, string data, string mimeType, string encoding, string historyUrl) { Url = baseUrl; Page = data; }
 
-        // link: (text, url, -1, null); submit button: (label, action, form index, the button's tag)
-        public List<(string text, string url, int form, string button)> Targets =>
-            Regex.Matches(Page ?? "", "<a\\s[^>]*href\\s*=\\s*[\"']([^\"']*)[\"'][^>]*>(.*?)</a>|<form\\b(.*?)</form>", I).SelectMany(m => m.Groups[1].Success
-                ? new[] { (Flat(m.Groups[2].Value), Resolve(Decode(m.Groups[1].Value)), -1, (string)null) }
-                : Regex.Matches(m.Value, "<input\\b[^>]*>", I).Select(b => b.Value).Where(b => Type(b) == "submit")
-                    .Select(b => (Attr(b, "value") ?? "Submit", (Attr(m.Value, "method") ?? "GET").ToUpperInvariant() + " " + Action(m.Value), Forms.IndexOf(m.Value), b))).ToList();
-
-        public List<string> Links => Targets.Select(t => t.form < 0 ? t.url : "<" + t.text + "> " + t.url).ToList();
+        public List<string> Links => Regex.Matches(Page ?? "", "<a\\s[^>]*href\\s*=\\s*[\"']([^\"']*)[\"'][^>]*>", I)
+            .Select(m => Resolve(Decode(m.Groups[1].Value))).ToList();
         public string Text => Flat(Regex.Replace(Page ?? "", "<(script|style)[^>]*>.*?</\\1>", "", I));
 
-        // a tap on target `index`: a link goes (unless the client takes it), a submit button posts its form
+        // a tap on link `index`: it goes unless the client takes it
         public void TapLink(int index)
         {
-            var target = Targets[index];
-            if (target.form >= 0) Submit(target.form, target.button);
-            else if (!client.ShouldOverrideUrlLoading(this, target.url)) Load(target.url, null);
+            var url = Links[index];
+            if (!client.ShouldOverrideUrlLoading(this, url)) Load(url);
         }
 
-        private List<string> Forms => Regex.Matches(Page ?? "", "<form\\b.*?</form>", I).Select(m => m.Value).ToList();
-
-        private void Show(string page)
-        {
-            Page = page;
-            var auto = Regex.Match(page ?? "", "document\\.forms\\[(\\d+)\\]\\.submit\\(\\)");
-            if (auto.Success) Os.Looper.Post(_ => { if (Page == page) Submit(int.Parse(auto.Groups[1].Value), null); }, null);
-        }
-
-        // the form's named fields (and the tapped button's) as its method sends them
-        private void Submit(int index, string button)
-        {
-            var form = Forms[index];
-            var fields = Regex.Matches(form, "<input\\b[^>]*>", I).Select(m => m.Value)
-                .Where(f => Attr(f, "name") != null && (f == button || !new[] { "submit", "button", "reset", "image" }.Contains(Type(f))))
-                .Select(f => new KeyValuePair<string, string>(Decode(Attr(f, "name")), Decode(Attr(f, "value") ?? ""))).ToList();
-            var post = string.Equals(Attr(form, "method"), "post", StringComparison.OrdinalIgnoreCase);
-            var url = post ? Action(form) : Action(form).Split('?')[0] + "?" + new FormUrlEncodedContent(fields).ReadAsStringAsync().Result;
-            if (!client.ShouldOverrideUrlLoading(this, url)) Load(url, post ? new FormUrlEncodedContent(fields) : null);
-        }
-
-        private async void Load(string url, HttpContent form)
+        private async void Load(string url)
         {
             Url = url;
             Page = "";
@@ -351,27 +322,23 @@ namespace Android.Webkit
             {
                 while (url.StartsWith("http", StringComparison.OrdinalIgnoreCase))
                 {
-                    using var response = await Web.SendAsync(new HttpRequestMessage(form == null ? HttpMethod.Get : HttpMethod.Post, url) { Content = form });
+                    using var response = await Web.GetAsync(url);
                     if ((int)response.StatusCode / 100 == 3 && response.Headers.Location != null)
                     {
                         url = Resolve(response.Headers.Location.ToString());
-                        form = null;
                         if (client.ShouldOverrideUrlLoading(this, url)) return;
                         Url = url;
                         continue;
                     }
                     var body = await response.Content.ReadAsStringAsync();
-                    Show(response.IsSuccessStatusCode ? body : "(HTTP " + (int)response.StatusCode + ") " + body);
+                    Page = response.IsSuccessStatusCode ? body : "(HTTP " + (int)response.StatusCode + ") " + body;
                     return;
                 }
             }
             catch (Exception e) { Page = "(page not loaded: " + e.Message + ")"; }
         }
 
-        private string Action(string form) => Resolve(Decode(Attr(form, "action") is string a && a.Length > 0 ? a : Url ?? ""));
-        private static string Type(string input) => Attr(input, "type")?.ToLowerInvariant() ?? "text";
         private string Resolve(string href) => Uri.TryCreate(Url, UriKind.Absolute, out var page) && Uri.TryCreate(page, href, out var full) ? full.ToString() : href;
-        private static string Attr(string tag, string name) => Regex.Match(Regex.Match(tag, "^<[^>]*", I).Value, "\\s" + name + "\\s*=\\s*(\"([^\"]*)\"|'([^']*)')", I) is var m && m.Success ? m.Groups[2].Value + m.Groups[3].Value : null;
         private static string Decode(string text) => System.Net.WebUtility.HtmlDecode(text);
         private static string Flat(string html) => Decode(Regex.Replace(Regex.Replace(html ?? "", "<[^>]+>", " "), "\\s+", " ").Trim());
     }

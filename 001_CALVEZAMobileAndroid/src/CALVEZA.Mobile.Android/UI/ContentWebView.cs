@@ -17,7 +17,7 @@ namespace CALVEZA.Mobile.Android.UI
 
         public ICommand Command { get; set; }
 
-        public new string Html
+        public string Html
         {
             get { return html; }
             set { html = value; LoadDataWithBaseURL(null, value ?? string.Empty, "text/html", "utf-8", null); }
