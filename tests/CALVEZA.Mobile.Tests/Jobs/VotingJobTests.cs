@@ -17,6 +17,8 @@ namespace CALVEZA.Mobile.Tests.Jobs
             Assert.DoesNotContain("Referendum", elections);
             var posts = app.Do("item elections Officer");
             Assert.Contains("posts: list (2)", posts);
+            Assert.Contains("vote: <Vote now>", posts);
+            Assert.DoesNotContain("Thank you for voting.", posts);
             Assert.DoesNotContain("Women's Officer", posts);
             Assert.Contains("Only open to those who define as Woman", app.Do("tap hidePosts"));
             Assert.Contains("posts: list (1)", app.Do("type postSearch trust"));
@@ -58,9 +60,24 @@ namespace CALVEZA.Mobile.Tests.Jobs
             app.Do("tap editBallot");
             app.Do("tap resetBallot");
             Assert.Contains("list (0)", app.Do("tap clearBallot"));
+
+            // the ballot left behind sends its choice to the current post, which the server refuses: the app says so
+            Assert.Contains("== ElectionBallotView: President", app.Do("back"));
+            app.Do("item candidates Mary");
+            app.Do("tap castVote");
+            Assert.Contains("400 (Bad Request)", app.Do("tap confirmVote"));
+            Assert.DoesNotContain(votes.Keys, v => v.post == 12);
+            app.Do("tap ok");
+            foreach (var step in new[] { "back", "back", "back", "back" }) app.Do(step);
+            Assert.Matches(@"Women's Officer\s+You can vote", app.Do("back"));
+
+            app.Do("item posts Women");
             app.Do("item candidates Millicent");
             app.Do("tap castVote");
-            Assert.Contains("posts: list (0)", app.Do("tap confirmVote"));
+            var done = app.Do("tap confirmVote");
+            Assert.Contains("posts: list (0)", done);
+            Assert.Contains("Thank you for voting.", done);
+            Assert.DoesNotContain("Vote now", done);
             Assert.Equal(3, Regex.Matches(app.Do("tap hidePosts"), "You have voted").Count);
             Assert.Equal(new[] { 122 }, votes.Single(v => v.Key.post == 12).Value.Candidates);
         }

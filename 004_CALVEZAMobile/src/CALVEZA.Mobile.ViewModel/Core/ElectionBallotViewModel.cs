@@ -89,7 +89,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
             }
         }
 
-        private void ShowSelectedCandidates()
+        public void ShowSelectedCandidates()
         {
             SelectedCandidates = Election.Instance.Candidates.Select(c => new SelectedCandidateViewModel
             {

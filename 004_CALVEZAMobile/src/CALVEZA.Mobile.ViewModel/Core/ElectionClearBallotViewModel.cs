@@ -29,7 +29,8 @@ namespace CALVEZA.Mobile.ViewModel.Core
         private void ExecuteConfirmCommand()
         {
             Election.Instance.Candidates = new List<ElectionCandidateDto>();
-            ShowViewModel<ElectionBallotViewModel>();
+            // back to the ballot: the edit screen and this one are gone
+            ShowViewModel<ElectionBallotViewModel>(null, new MvxBundle(new Dictionary<string, string> { { "NavigationMode", "BackOrInPlace" } }));
         }
     }
 }

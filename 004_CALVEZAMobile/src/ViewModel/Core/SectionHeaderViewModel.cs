@@ -48,7 +48,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
                 item.StatusValue == ElectionStatusValue.ResultsFinal ||
                 item.StatusValue == ElectionStatusValue.Concede)
             {
-                if (item.Posts.Count(p => p.Status == VoterStatusType.AlreadyVoted) == 0)
+                if (item.Posts.Count(p => p.Status == VoterStatusType.Eligible) == 0)
                 {
                     this.VotingCompleteMessage = item.VotingCompletionMessage;
                 }
@@ -68,7 +68,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
                 }
 
                 if (this.item.StatusValue == ElectionStatusValue.PollingOpen &&
-                    this.item.Posts.Count(p => p.Status == VoterStatusType.AlreadyVoted) > 0)
+                    this.item.Posts.Count(p => p.Status == VoterStatusType.Eligible) > 0)
                 {
                     return AppResources.Vote_Now;
                 }

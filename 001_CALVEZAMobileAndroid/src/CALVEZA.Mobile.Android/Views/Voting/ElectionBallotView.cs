@@ -23,5 +23,12 @@ namespace CALVEZA.Mobile.Android.Views.Voting
             set.Bind(bindableProgress).For(p => p.Visible).To(vm => vm.IsBusy);
             set.Apply();
         }
+
+        // the choices again each time the screen shows: a reset ballot comes back here with none
+        protected override void OnResume()
+        {
+            base.OnResume();
+            ((ElectionBallotViewModel)ViewModel).ShowSelectedCandidates();
+        }
     }
 }

@@ -32,8 +32,9 @@ namespace CALVEZA.Mobile.Model.Core
 
         public async Task<string> AcceptElectionTerms(int id)
         {
-            var electionApi = GetApi<IElectionApi>();
-            return await ReadText(() => electionApi.AcceptTerms(id));
+            // a failure reaches the caller, which shows it
+            var response = await GetApi<IElectionApi>().AcceptTerms(id);
+            return await response.Content.ReadAsStringAsync();
         }
 
         public async Task<ElectionBallot> GetElectionBallot(int id, int postId, bool isBallot)
@@ -62,8 +63,8 @@ namespace CALVEZA.Mobile.Model.Core
 
         public async Task<ElectionBallotResponse> VoteForElectionPost(int ballotId, int postId, ElectionVoteCard ballot)
         {
-            var electionApi = GetApi<IElectionApi>();
-            return await Log.Call(() => electionApi.VoteForElectionPost(ballotId, postId, ballot), new ElectionBallotResponse());
+            // a refused vote reaches the caller, which shows it
+            return await GetApi<IElectionApi>().VoteForElectionPost(ballotId, postId, ballot);
         }
 
         private async Task<string> ReadText(Func<Task<HttpResponseMessage>> apiCall)
