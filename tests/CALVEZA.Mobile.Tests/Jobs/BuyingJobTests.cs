@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace CALVEZA.Mobile.Tests.Jobs
@@ -53,6 +54,7 @@ namespace CALVEZA.Mobile.Tests.Jobs
             var basket = app.Do("tap basket");
             Assert.Contains("VIP tickets are for union members: add a union membership.", basket);
             Assert.Contains("basketTotal: £95.00", basket);
+            Assert.DoesNotContain("Your basket is empty.", basket);
             app.Do("tap removeItem#2");
             Assert.Contains("basketTotal: £75.00", app.Do("tap qtyPlus#1"));
             Assert.Equal(3, Basket(app).Lines.Single(l => l.Key == 101).Value);
@@ -64,14 +66,13 @@ namespace CALVEZA.Mobile.Tests.Jobs
         {
             using var app = new JobApp();
             AddTicket(app, "Summer Ball", 1, 1);
-            app.Do("tap checkout");
+            Assert.DoesNotContain("This answer is required.", app.Do("tap checkout"));
             Assert.Contains("Please fill in all required fields.", app.Do("tap continueCommand"));
-            app.Do("tap ok");
-            app.Do("type value#2 Vegan");
-            app.Do("type value#4 Steak");
-            Assert.Contains("Please check your answer to Dietary needs.", app.Do("tap continueCommand"));
-            app.Do("tap ok");
-            app.Do("type value#4 None");
+            var marked = app.Do("tap ok");
+            Assert.Equal(2, Regex.Matches(marked, "This answer is required.").Count);
+            Assert.Contains("values#2: <> options: 1 None, 2 Vegetarian, 3 Vegan, 4 Gluten free", marked);
+            app.Do("item values#2 Vegan");
+            app.Do("item values#4 None");
             Assert.Contains("Ball rules", app.Do("tap continueCommand"));
             Assert.Equal(new[] { "Vegan", "None" }, new[] { "101/1/1", "101/1/2" }.Select(k => Basket(app).Answers[k]));
         }
@@ -100,8 +101,12 @@ namespace CALVEZA.Mobile.Tests.Jobs
             using var app = new JobApp();
             app.SignIn();
             foreach (var step in new[] { "item menu Organisations", "item orgList Students' Union", "tap buyNow", "tap add#1", "tap cancel", "back", "back",
-                "item orgList Rowing Club", "tap buyNow", "tap add#1", "tap basket", "tap checkout", "type value#2 M", "tap continueCommand" })
+                "item orgList Rowing Club", "tap buyNow", "tap add#1", "tap basket", "tap checkout", "item values#2 M", "type value#3 AdaLovelaceTheFirst" })
                 app.Do(step);
+            Assert.Contains("Please check your answer to Name on the kit.", app.Do("tap continueCommand"));
+            app.Do("tap ok");
+            app.Do("type value#3 Ada");
+            app.Do("tap continueCommand");
             Assert.Contains("collect: <Collect items>", app.Do("tap accept"));
             Assert.Contains("United Kingdom, 2 Ireland", app.Do("tap deliver"));
             foreach (var step in new[] { "type name Ada Lovelace", "type line1 1 Analytical Row", "type postcode NW1 1AA", "item country 2" })
@@ -112,6 +117,11 @@ namespace CALVEZA.Mobile.Tests.Jobs
             app.Do("item options 2");
             Assert.Contains("- 57.00", app.Do("tap continueCommand"));
             Assert.Equal(("IE", 902), ((string)Basket(app).Delivery["Address"]["CountryCode"], Basket(app).DeliveryProductId));
+
+            // collection instead: checkout and the payment page ask the same amount, with no delivery charge
+            foreach (var step in new[] { "back", "back", "back", "tap collect" }) app.Do(step);
+            Assert.Contains("- 50.00", app.Do("tap checkout"));
+            Assert.Contains("pay 50.00 GBP", app.Do("tap checkout"));
         }
 
         [Fact]
@@ -134,7 +144,9 @@ namespace CALVEZA.Mobile.Tests.Jobs
             app.Server.MarkPaid(payment.Id);
             Assert.Contains("Thank you, your payment was successful.", app.Do("tap paymentDone"));
             app.Do("back");
-            Assert.Contains("basketItems: list (0)", app.Do("tap basket"));
+            var empty = app.Do("tap basket");
+            Assert.Contains("basketItems: list (0)", empty);
+            Assert.Contains("Your basket is empty.", empty);
             Assert.Equal(10m, payment.Total);
         }
     }

@@ -166,6 +166,7 @@ namespace CALVEZA.Mobile.Android
             public const int billingCity = 0x7f0a060b;
             public const int saveDetails = 0x7f0a060c;
             public const int paymentDone = 0x7f0a060d;
+            public const int values = 0x7f0a060e;
         }
 
         public partial class Layout
@@ -247,6 +248,7 @@ namespace CALVEZA.Mobile.Android
             public const int item_basket = 0x7f030305;
             public const int CheckoutView = 0x7f030306;
             public const int SagePayView = 0x7f030307;
+            public const int item_value = 0x7f030308;
         }
 
         public partial class Menu

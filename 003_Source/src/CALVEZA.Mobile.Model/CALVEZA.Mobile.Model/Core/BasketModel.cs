@@ -113,7 +113,13 @@ namespace CALVEZA.Mobile.Model.Core
         public async Task<BasketFulfilment> SubmitDeliveryInformation(BasketFulfilment deliveryDto)
         {
             var basketApi = GetApi<IBasketApi>();
-            return await Log.Call(() => basketApi.PostBasketDeliveryInformation(deliveryDto), (BasketFulfilment)null);
+            var result = await Log.Call(() => basketApi.PostBasketDeliveryInformation(deliveryDto), (BasketFulfilment)null);
+            if (result != null)
+            {
+                // the basket's total now holds the fulfilment charge: the next LoadBasket reads the server's
+                await Cache.InvalidateLocal(CacheKeys.Basket.ToString());
+            }
+            return result;
         }
     }
 }
