@@ -9,9 +9,11 @@ namespace CALVEZA.Mobile.Tests.Jobs
         [Fact]
         public void HomeAndMenu_FeaturedAndLatestOpen_MenuNavigates_LogOutEndsTheSession()
         {
-            using var app = new JobApp(s => { s.News[0]["Featured"] = false; s.Orgs[2]["Featured"] = true; });
+            using var app = new JobApp();
             app.SignIn();
-            Assert.Contains("== OrganisationDetailView", app.Do("item content 1"));
+            Assert.Contains("== NewsArticleView", app.Do("item content 1"));
+            app.Do("back");
+            Assert.Contains("== OrganisationDetailView", app.Do("item content Chess Club"));
             app.Do("back");
             Assert.Contains("== BasketView", app.Do("tap basket"));
             app.Do("back");
