@@ -238,11 +238,11 @@ namespace CalvezaApi
             return new { SessionId = s.Id, SessionExpiry = s.Expiry, Message = (string)null };
         }
 
-        // MemberModel.Login only shows the Message of a 200 answer without session: wrong PINs are answered so.
+        // MemberModel.Login shows the Message of a 200 answer without session (a wrong PIN) or the text of a refusal (an unknown device).
         public IResult Login(MemberIn m)
         {
-            string error = !Devices.TryGetValue(m.DeviceGuid, out var d) ? "This device is not registered. Please register again."
-                : !d.Verified ? "Please verify this device with the code we sent you."
+            if (!Devices.TryGetValue(m.DeviceGuid, out var d)) return Text(400, "This device is not registered. Please register again.");
+            string error = !d.Verified ? "Please verify this device with the code we sent you."
                 : d.Member.Pin != m.Pin ? "The PIN is not correct." : null;
             return Results.Ok(error != null ? new { SessionId = (string)null, SessionExpiry = default(DateTime), Message = error } : NewSession(d.Member, m.DeviceGuid));
         }

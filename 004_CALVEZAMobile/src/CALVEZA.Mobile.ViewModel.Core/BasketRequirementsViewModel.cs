@@ -71,7 +71,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
                 .Select(x => x.MapToDto(AddToBasket))
                 .ToArray();
 
-            if (Products?.Length == 0)
+            if ((Products?.Length ?? 0) == 0)
             {
                 StatusMessage = productsResponse?.StatusMessage;
             }

@@ -15,6 +15,11 @@ namespace CALVEZA.Mobile.ViewModel.Validation
             RuleFor(model => model.ConfirmPin)
                 .NotEmpty()
                 .WithMessage(AppResources.Registration_Pin_NotEmpty);
+
+            RuleFor(model => model.ConfirmPin)
+                .Equal(model => model.Pin)
+                .WithMessage(AppResources.Registration_ConfirmPin_MustMatch)
+                .When(model => !string.IsNullOrEmpty(model.ConfirmPin));
         }
     }
 }

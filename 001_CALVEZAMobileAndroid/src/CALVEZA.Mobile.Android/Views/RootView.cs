@@ -23,5 +23,13 @@ namespace CALVEZA.Mobile.Android.Views
             viewModel.Home.InitialiseViewModel();
             viewModel.Menu.InitialiseViewModel();
         }
+
+        protected override void OnDestroy()
+        {
+            var viewModel = (RootViewModel)ViewModel;
+            viewModel.Home.ReleaseConnectivityChanged();
+            viewModel.Menu.ReleaseConnectivityChanged();
+            base.OnDestroy();
+        }
     }
 }

@@ -2,6 +2,7 @@ using Android.Widget;
 using Cirrious.MvvmCross.Binding.BindingContext;
 using Cirrious.MvvmCross.Droid.Views;
 using CALVEZA.Mobile.Android.Converter;
+using CALVEZA.Mobile.ViewModel.Core;
 
 namespace CALVEZA.Mobile.Android.Views
 {
@@ -12,6 +13,12 @@ namespace CALVEZA.Mobile.Android.Views
             where TOwner : IMvxBindingContextOwner
         {
             set.Bind(FindViewById<TextView>(viewId)).For(v => v.Error).To("ErrorMessages").WithConversion(new ErrorDictionaryToStringConverter(), key);
+        }
+
+        protected override void OnDestroy()
+        {
+            (ViewModel as ViewModelBase)?.ReleaseConnectivityChanged();
+            base.OnDestroy();
         }
     }
 }

@@ -267,6 +267,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
             catch (Exception ex)
             {
                 Log.AppendException(ex, "ExecuteContinueCommand");
+                ShowViewModel<BasketPopUpViewModel>(new { message = AppResources.DefaultError });
             }
 
             CommandRaiseCanExecuteChanged(true);

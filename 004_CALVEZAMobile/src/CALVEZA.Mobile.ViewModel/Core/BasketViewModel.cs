@@ -300,6 +300,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
         else
         {
           this.ShowNextViewModel(false, true, false);
+          return;
         }
 
         this.IsBusy = false;

@@ -151,7 +151,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
 
         internal bool CanExecuteChangePinCommand()
         {
-            var flag = (!string.IsNullOrEmpty(CurrentPin));
+            var flag = (!IsBusy && !string.IsNullOrEmpty(CurrentPin));
 
             if (string.IsNullOrEmpty(NewPin))
             {

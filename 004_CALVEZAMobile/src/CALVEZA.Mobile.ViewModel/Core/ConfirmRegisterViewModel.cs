@@ -43,7 +43,11 @@ namespace CALVEZA.Mobile.ViewModel.Core
     public string MobileNumber
     {
       get { return mobileNumber; }
-      set { this.RaiseAndSetIfChanged(ref mobileNumber, value, () => MobileNumber); }
+      set
+      {
+        this.RaiseAndSetIfChanged(ref mobileNumber, value, () => MobileNumber);
+        CanExecuteLoginCommand();
+      }
     }
 
     public string MobileNumberHint
@@ -147,7 +151,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
 
     internal bool CanExecuteLoginCommand()
     {
-      var canExecute = !string.IsNullOrEmpty(Pin);
+      var canExecute = !IsBusy && !string.IsNullOrEmpty(Pin);
 
       if (string.IsNullOrEmpty(ConfirmPin))
       {
@@ -222,7 +226,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
 
     internal Member ToDataObject()
     {
-      return new Member(){Pin = Pin};
+      return new Member(){Pin = Pin, MobileNumber = MobileNumber};
     }
 
     #endregion Methods

@@ -49,7 +49,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
         public string Slogan
         {
             get { return slogan; }
-            set { this.RaiseAndSetIfChanged(ref slogan, value); }
+            set { this.RaiseAndSetIfChanged(ref slogan, value); RaisePropertyChanged(() => ShowSlateSeparator); }
         }
 
         private string slate;
@@ -57,7 +57,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
         public string Slate
         {
             get { return slate; }
-            set { this.RaiseAndSetIfChanged(ref slate, value); }
+            set { this.RaiseAndSetIfChanged(ref slate, value); RaisePropertyChanged(() => ShowSlateSeparator); }
         }
 
         private string postTitle;

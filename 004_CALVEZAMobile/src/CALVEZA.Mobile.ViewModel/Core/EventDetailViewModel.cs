@@ -179,11 +179,13 @@ namespace CALVEZA.Mobile.ViewModel.Core
 
     internal void ExecuteShareCommand()
     {
+      if (this.Content == null) return;
       this.shareTask.ShareLink(this.Content.Title, AppResources.Share_Text, this.Content.Url);
     }
 
     internal void ExecuteAddEventCommand()
     {
+      if (this.Content == null) return;
       Mvx.Resolve<ICalendarTask>().LaunchCreateNewEvent(this.Content.StartDate, this.Content.EndDate, this.Content.Title, this.Content.LocationDescription);
     }
 

@@ -122,20 +122,27 @@ namespace CALVEZA.Mobile.ViewModel.Core
             this.IsBusy = true;
 
             // Retrieve the fields from the form fields for registration
-            this.settings = await this.applicationModel.Settings(false);
+            try
+            {
+                this.settings = await this.applicationModel.Settings(false);
 
-            var fieldItems = GetFields(this.settings.FormFieldGroupItems, ApiSettings.FormFieldGroups.Login);
-            this.PinLabel = GetFieldLabel(fieldItems, ApiSettings.FormFields.Pin);
-            this.PinHint = GetFieldHint(fieldItems, ApiSettings.FormFields.Pin);
-            this.IntroText = GetFieldGroupHelpText(this.settings.FormFieldGroupItems, ApiSettings.FormFieldGroups.Login);
-            this.CommandButtonLabel = GetFieldLabel(fieldItems, ApiSettings.FormFields.Button);
-            this.ReRegisterCommandLabel = GetFieldLabel(fieldItems, ApiSettings.FormFields.ReRegister);
+                var fieldItems = GetFields(this.settings.FormFieldGroupItems, ApiSettings.FormFieldGroups.Login);
+                this.PinLabel = GetFieldLabel(fieldItems, ApiSettings.FormFields.Pin);
+                this.PinHint = GetFieldHint(fieldItems, ApiSettings.FormFields.Pin);
+                this.IntroText = GetFieldGroupHelpText(this.settings.FormFieldGroupItems, ApiSettings.FormFieldGroups.Login);
+                this.CommandButtonLabel = GetFieldLabel(fieldItems, ApiSettings.FormFields.Button);
+                this.ReRegisterCommandLabel = GetFieldLabel(fieldItems, ApiSettings.FormFields.ReRegister);
+            }
+            catch (System.Exception ex)
+            {
+                this.Log.AppendException(ex, "Init");
+            }
             this.IsBusy = false;
         }
 
         internal bool CanExecuteLoginCommand()
         {
-            var flag = !string.IsNullOrEmpty(this.Pin);
+            var flag = !this.IsBusy && !string.IsNullOrEmpty(this.Pin);
             this.CommandRaiseCanExecuteChanged(flag);
             return flag;
         }
@@ -147,7 +154,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
 
             await this.Cache.InvalidateAllLocal();
 
-            if (this.settings.RegistrationScheme == Constants.DataValidation)
+            if (this.settings?.RegistrationScheme == Constants.DataValidation)
             {
                 this.ShowViewModel<RegisterViewModel>();
             }

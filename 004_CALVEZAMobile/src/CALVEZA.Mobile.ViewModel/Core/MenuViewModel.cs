@@ -213,12 +213,19 @@ namespace CALVEZA.Mobile.ViewModel.Core
             this.BusyMessage = AppResources.Waiting_General;
             if (refresh) this.IsRefreshing = true; else this.IsBusy = true;
 
-            // Get the settings            
-            var settings = await this.applicationModel.Settings(false);
-            var sections = await this.applicationModel.Menu(refresh);
+            try
+            {
+                // Get the settings            
+                var settings = await this.applicationModel.Settings(false);
+                var sections = await this.applicationModel.Menu(refresh);
 
-            // Map the data object menu sections to view model menusections
-            this.MenuSections = sections.Select(item => item.MapToDto(settings.BaseUrl)).ToArray();
+                // Map the data object menu sections to view model menusections
+                this.MenuSections = sections.Select(item => item.MapToDto(settings.BaseUrl)).ToArray();
+            }
+            catch (Exception ex)
+            {
+                this.Log.AppendException(ex, "ExecuteLoadCommand");
+            }
 
             this.IsBusy = false;
             this.IsRefreshing = false;        

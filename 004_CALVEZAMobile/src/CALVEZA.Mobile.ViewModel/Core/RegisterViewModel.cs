@@ -277,38 +277,45 @@ namespace CALVEZA.Mobile.ViewModel.Core
 			BusyMessage = AppResources.Waiting_General;
 			IsBusy = true;
 
-			var registrationSettings = await applicationModel.Settings (false);
-			var fields = GetFields (registrationSettings.FormFieldGroupItems, ApiSettings.FormFieldGroups.Registration);
+			try
+			{
+				var registrationSettings = await applicationModel.Settings (false);
+				var fields = GetFields (registrationSettings.FormFieldGroupItems, ApiSettings.FormFieldGroups.Registration);
 
-			EmailAddressLabel = GetFieldLabel (fields, ApiSettings.FormFields.EmailAddress);
-			EmailAddressHint = GetFieldHint (fields, ApiSettings.FormFields.EmailAddress);
-			StudentIdLabel = GetFieldLabel (fields, ApiSettings.FormFields.StudentId);
-			StudentIdHint = GetFieldHint (fields, ApiSettings.FormFields.StudentId);
-			DateOfBirthLabel = GetFieldLabel (fields, ApiSettings.FormFields.DateOfBirth);
-			DateOfBirthHint = GetFieldHint (fields, ApiSettings.FormFields.DateOfBirth);
-			PinLabel = GetFieldLabel (fields, ApiSettings.FormFields.Pin);
-			PinHint = GetFieldHint (fields, ApiSettings.FormFields.Pin);
-			MobileNumberLabel = GetFieldLabel (fields, ApiSettings.FormFields.MobileNumber);
-			MobileNumberHint = GetFieldHint (fields, ApiSettings.FormFields.MobileNumber);
-			FirstNameLabel = GetFieldLabel (fields, ApiSettings.FormFields.FirstName);
-			FirstNameHint = GetFieldHint (fields, ApiSettings.FormFields.FirstName);
-			LastNameLabel = GetFieldLabel (fields, ApiSettings.FormFields.LastName);
-			LastNameHint = GetFieldHint (fields, ApiSettings.FormFields.LastName);
-			TermsAndConditionsLabel = GetFieldLabel (fields, ApiSettings.FormFields.TermsAndConditions);
-			TermsAndConditionsHint = GetFieldHint (fields, ApiSettings.FormFields.TermsAndConditions);
-			CommandButtonLabel = GetFieldLabel (fields, ApiSettings.FormFields.Button);
-			DateOfBirth = DateTime.Now.AddYears (-18);
+				EmailAddressLabel = GetFieldLabel (fields, ApiSettings.FormFields.EmailAddress);
+				EmailAddressHint = GetFieldHint (fields, ApiSettings.FormFields.EmailAddress);
+				StudentIdLabel = GetFieldLabel (fields, ApiSettings.FormFields.StudentId);
+				StudentIdHint = GetFieldHint (fields, ApiSettings.FormFields.StudentId);
+				DateOfBirthLabel = GetFieldLabel (fields, ApiSettings.FormFields.DateOfBirth);
+				DateOfBirthHint = GetFieldHint (fields, ApiSettings.FormFields.DateOfBirth);
+				PinLabel = GetFieldLabel (fields, ApiSettings.FormFields.Pin);
+				PinHint = GetFieldHint (fields, ApiSettings.FormFields.Pin);
+				MobileNumberLabel = GetFieldLabel (fields, ApiSettings.FormFields.MobileNumber);
+				MobileNumberHint = GetFieldHint (fields, ApiSettings.FormFields.MobileNumber);
+				FirstNameLabel = GetFieldLabel (fields, ApiSettings.FormFields.FirstName);
+				FirstNameHint = GetFieldHint (fields, ApiSettings.FormFields.FirstName);
+				LastNameLabel = GetFieldLabel (fields, ApiSettings.FormFields.LastName);
+				LastNameHint = GetFieldHint (fields, ApiSettings.FormFields.LastName);
+				TermsAndConditionsLabel = GetFieldLabel (fields, ApiSettings.FormFields.TermsAndConditions);
+				TermsAndConditionsHint = GetFieldHint (fields, ApiSettings.FormFields.TermsAndConditions);
+				CommandButtonLabel = GetFieldLabel (fields, ApiSettings.FormFields.Button);
+				DateOfBirth = DateTime.Now.AddYears (-18);
 
-			ShowFirstName = GetFieldVisibility (fields, ApiSettings.FormFields.FirstName);
-			ShowLastName = GetFieldVisibility (fields, ApiSettings.FormFields.LastName);
-			IntroText = GetFieldGroupHelpText (registrationSettings.FormFieldGroupItems, ApiSettings.FormFieldGroups.Registration);
+				ShowFirstName = GetFieldVisibility (fields, ApiSettings.FormFields.FirstName);
+				ShowLastName = GetFieldVisibility (fields, ApiSettings.FormFields.LastName);
+				IntroText = GetFieldGroupHelpText (registrationSettings.FormFieldGroupItems, ApiSettings.FormFieldGroups.Registration);
+			}
+			catch (Exception ex)
+			{
+				Log.AppendException (ex, "Init");
+			}
 
 			IsBusy = false;
 		}
 
 		internal bool CanExecuteRegisterCommand()
 		{
-			var canExecuteRegisterCommand = !string.IsNullOrEmpty (EmailAddress);
+			var canExecuteRegisterCommand = !IsBusy && !string.IsNullOrEmpty (EmailAddress);
 
 			if (string.IsNullOrEmpty (Pin))
 				canExecuteRegisterCommand = false;
@@ -376,9 +383,16 @@ namespace CALVEZA.Mobile.ViewModel.Core
 
 		internal async void ExecuteShowsTacsCommand()
 		{
-			var settings = await applicationModel.Settings (false);
-			var parameters = new ParameterString { ParameterValue = settings.TermsAndConditionsUrl };
-			ShowViewModel<ModalWebviewViewModel> (parameters);
+			try
+			{
+				var settings = await applicationModel.Settings (false);
+				var parameters = new ParameterString { ParameterValue = settings.TermsAndConditionsUrl };
+				ShowViewModel<ModalWebviewViewModel> (parameters);
+			}
+			catch (Exception ex)
+			{
+				Log.AppendException (ex, "ExecuteShowsTacsCommand");
+			}
 		}
 
 		void CommandRaiseCanExecuteChanged(bool flag)

@@ -149,7 +149,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
 
         internal bool CanExecuteValidateCodeCommand()
         {
-            var flag = !string.IsNullOrEmpty(validationCode);
+            var flag = !IsBusy && !string.IsNullOrEmpty(validationCode);
             CommandRaiseCanExecuteChanged(flag);
             return flag;
         }

@@ -44,7 +44,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
 
         public async void Init(ParameterKey key)
         {
-            viewKey = key;
+            viewKey = key ?? new ParameterKey();
             var forceRefresh = (key != null && key.ForceRefresh);
 
             BusyMessage = AppResources.Waiting_General;

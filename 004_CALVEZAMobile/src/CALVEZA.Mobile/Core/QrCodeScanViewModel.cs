@@ -64,12 +64,12 @@ namespace CALVEZA.Mobile.ViewModel.Core
 
             IsBusy = true;
 
-            ParseParametersFromQrCode(result.Code);
+            await ParseParametersFromQrCode(result.Code);
             
             IsBusy = false;
         }
 
-        internal async void ParseParametersFromQrCode(string scan)
+        internal async Task ParseParametersFromQrCode(string scan)
         {
             var scannedUri = new Uri("http://localhost.noquerystring");
 

@@ -191,6 +191,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
 
         internal void ExecuteShareCommand()
         {
+            if (Content == null) return;
             shareTask.ShareLink(Content.Name, AppResources.Share_Text, Content.WebAddress);
         }
 

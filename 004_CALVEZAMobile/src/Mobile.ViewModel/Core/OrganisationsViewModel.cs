@@ -79,7 +79,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
 
         public async void Init(ParameterKey key)
         {
-            viewKey = key;
+            viewKey = key ?? new ParameterKey();
 
             bool forceRefresh = key != null && key.ForceRefresh;
 

@@ -265,18 +265,25 @@ namespace CALVEZA.Mobile.ViewModel.Core
             this.IsBusy = true;
 
             // Load our settings first
-            var apiSettings = await this.applicationModel.Settings(false);
+            try
+            {
+                var apiSettings = await this.applicationModel.Settings(false);
 
-            // Build field list
-            var dict = this.GetFields(apiSettings.FormFieldGroupItems, ApiSettings.FormFieldGroups.RequestInvite);
+                // Build field list
+                var dict = this.GetFields(apiSettings.FormFieldGroupItems, ApiSettings.FormFieldGroups.RequestInvite);
 
-            // Load fields and labels onto screen
-            this.SuppliedInfoLabel = this.GetFieldLabel(dict, ApiSettings.FormFields.InfoTextBox);
-            this.SuppliedInfoHint = this.GetFieldHint(dict, ApiSettings.FormFields.InfoTextBox);
-            this.RegisterButtonLabel = this.GetFieldLabel(dict, ApiSettings.FormFields.SubmitButton);
-            this.Title = this.GetFieldLabel(dict, ApiSettings.FormFields.Title);
-            this.IntroText = this.GetFieldGroupHelpText(apiSettings.FormFieldGroupItems, ApiSettings.FormFieldGroups.RequestInvite);
-            this.HelpButtonLabel = this.GetFieldLabel(dict, ApiSettings.FormFields.NeedHelpButton);
+                // Load fields and labels onto screen
+                this.SuppliedInfoLabel = this.GetFieldLabel(dict, ApiSettings.FormFields.InfoTextBox);
+                this.SuppliedInfoHint = this.GetFieldHint(dict, ApiSettings.FormFields.InfoTextBox);
+                this.RegisterButtonLabel = this.GetFieldLabel(dict, ApiSettings.FormFields.SubmitButton);
+                this.Title = this.GetFieldLabel(dict, ApiSettings.FormFields.Title);
+                this.IntroText = this.GetFieldGroupHelpText(apiSettings.FormFieldGroupItems, ApiSettings.FormFieldGroups.RequestInvite);
+                this.HelpButtonLabel = this.GetFieldLabel(dict, ApiSettings.FormFields.NeedHelpButton);
+            }
+            catch (Exception ex)
+            {
+                this.Log.AppendException(ex, "Init");
+            }
 
             this.IsBusy = false;
         }
@@ -292,7 +299,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
         /// </returns>
         internal bool CanExecuteRegisterCommand()
         {
-            var flag = !string.IsNullOrEmpty(this.SuppliedInfo);
+            var flag = !this.IsBusy && !string.IsNullOrEmpty(this.SuppliedInfo);
             this.CommandRaiseCanExecuteChanged(flag);
             return flag;
         }
@@ -345,12 +352,19 @@ namespace CALVEZA.Mobile.ViewModel.Core
         {
             this.IsBusy = true;
 
-            // We need to know where the Help screen link is for the current organisation
-            var helpUrl = await this.memberModel.GetRegistrationHelpUrl();
-
-            if (!string.IsNullOrEmpty(helpUrl))
+            try
             {
-                this.ShowViewModel<WebviewViewModel>(new ParameterString { ParameterValue = helpUrl });
+                // We need to know where the Help screen link is for the current organisation
+                var helpUrl = await this.memberModel.GetRegistrationHelpUrl();
+
+                if (!string.IsNullOrEmpty(helpUrl))
+                {
+                    this.ShowViewModel<WebviewViewModel>(new ParameterString { ParameterValue = helpUrl });
+                }
+            }
+            catch (Exception ex)
+            {
+                this.Log.AppendException(ex, "ExecuteHelpCommand");
             }
 
             this.IsBusy = false;

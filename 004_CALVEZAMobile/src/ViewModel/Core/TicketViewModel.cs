@@ -162,7 +162,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
                                                    Qty = this.Quantity,
                                                    ProductId = this.Ticket.Id
                                                });
-                flag = true;
+                flag = response.Basket != null;
             }
             else
             {

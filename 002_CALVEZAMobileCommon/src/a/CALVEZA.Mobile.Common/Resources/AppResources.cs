@@ -86,6 +86,7 @@ namespace CALVEZA.Mobile.Common.Resources
         public const string Registration_Email_NotAnEmail = "Please enter a valid email address.";
         public const string Registration_Email_NotEmpty = "Please enter your email address.";
         public const string Registration_Pin_NotEmpty = "Please enter a PIN.";
+        public const string Registration_ConfirmPin_MustMatch = "The PINs do not match.";
         public const string Reorder_or_Remove = "Reorder or remove your choices.";
         public const string Reset_Ballot = "Reset ballot";
         public const string ScanNow = "Scan now";

@@ -4,6 +4,7 @@ using System.Net.Http;
 using System.Threading.Tasks;
 using CALVEZA.Mobile.Common.Cache;
 using CALVEZA.Mobile.Common.Log;
+using CALVEZA.Mobile.Common.Resources;
 using CALVEZA.Mobile.Model.DataObjects;
 using CALVEZA.Mobile.Model.Enumerations;
 using CALVEZA.Mobile.Model.WebServices;
@@ -78,6 +79,7 @@ namespace CALVEZA.Mobile.Model.Core
             catch (Exception ex)
             {
                 Log.AppendException(ex, "ReadText");
+                result = AppResources.DefaultError;
             }
             return result;
         }

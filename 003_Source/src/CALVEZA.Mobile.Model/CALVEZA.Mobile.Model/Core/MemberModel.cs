@@ -85,7 +85,7 @@ namespace CALVEZA.Mobile.Model.Core
 
             if (string.IsNullOrEmpty(loginResponse.SessionId))
             {
-                result.ErrorMessage = loginResponse.Message;
+                result.ErrorMessage = loginResponse.Message ?? result.ErrorMessage;
                 result.Success = false;
             }
 

@@ -24,7 +24,7 @@ using RegisterPaymentResponse = CALVEZA.Mobile.Model.DataObjects.RegisterPayment
 using ResendVerification = CALVEZA.Mobile.Model.DataObjects.ResendVerification;
 using ProductRequirementsResponse = CALVEZA.Mobile.Model.DataObjects.ProductRequirementsResponse;
 
-namespace CALVEZA.Mobile.Model.WebServices
+namespace CALVEZA.Mobile.Model.DataObjects.ApiClient
 {
     #region IApplicationApi
 
@@ -92,7 +92,7 @@ namespace CALVEZA.Mobile.Model.WebServices
     #region IContentApi
     public interface IContentApi
     {
-        [Get("/Content/News")]
+        [Get("/Content/News?{dynamicParams}")]
         Task<NewsListItemsResponse> News(string dynamicParams);
 
         [Get("/Content/News/Search?query={searchKey}")]
@@ -101,7 +101,7 @@ namespace CALVEZA.Mobile.Model.WebServices
         [Get("/Content/News/{id}")]
         Task<NewsArticleResponse> NewsArticle(int id);
 
-        [Get("/Content/Events")]
+        [Get("/Content/Events?{dynamicParams}")]
         Task<EventListItemsResponse> Events(string dynamicParams);
 
         [Get("/Content/Events/Search?query={searchKey}")]
@@ -113,7 +113,7 @@ namespace CALVEZA.Mobile.Model.WebServices
         [Get("/Content/Events/{id}")]
         Task<EventDetailResponse> EventDetail(int id);
 
-        [Get("/Content/Organisations")]
+        [Get("/Content/Organisations?{dynamicParams}")]
         Task<OrganisationsListItemsResponse> Organisations(string dynamicParams);
 
         [Get("/Content/Organisations/Search?query={searchKey}")]
@@ -133,14 +133,14 @@ namespace CALVEZA.Mobile.Model.WebServices
         /// This does not include other non-election pages and doe not return the election pages.    
         /// </summary>
         /// <param name="dynamicParams">Dynamic query string to be appended e.g. ?skip=20&amp;take=5</param>
-        [Get("/Content/Elections")]
+        [Get("/Content/Elections?{dynamicParams}")]
         Task<IEnumerable<ContentListItem>> GetElections(string dynamicParams);
 
         /// <summary>
         /// This api call returns an exhaustive list of page items wrapped with in a election page.
         /// </summary>
         /// <param name="id">Page id</param>
-        [Get("/Content/Elections/Id?{id}")]
+        [Get("/Content/Elections/{id}")]
         Task<ElectionItem> GetElectionItem(int id);
 
         /// <summary>

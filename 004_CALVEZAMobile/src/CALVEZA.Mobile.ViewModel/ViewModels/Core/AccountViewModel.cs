@@ -275,7 +275,9 @@ namespace CALVEZA.Mobile.ViewModel.Core
             StudentIdLabel = Common.Resources.AppResources.AccountView_StudentId;
             TermsAndConditionsLabel = Common.Resources.AppResources.T_and_Cs;
 
-            var member = await this.memberModel.GetMember();
+            try
+            {
+                var member = await this.memberModel.GetMember();
            
                 StudentId = member.StudentId;
                 FirstName = member.FirstName;
@@ -296,6 +298,11 @@ namespace CALVEZA.Mobile.ViewModel.Core
                 {
                     ShowAddressHeader = false;
                 }
+            }
+            catch (Exception ex)
+            {
+                this.Log.AppendException(ex, "Init");
+            }
             IsBusy = false;
         }
 
@@ -303,9 +310,16 @@ namespace CALVEZA.Mobile.ViewModel.Core
 
         internal async void ExecuteShowsTacsCommand()
         {
-            var versionResult = await applicationModel.Settings(false);
-            var parameter = new ParameterString() { ParameterValue = versionResult.TermsAndConditionsUrl };
-            this.ShowViewModel<ModalWebviewViewModel>(parameter);
+            try
+            {
+                var versionResult = await applicationModel.Settings(false);
+                var parameter = new ParameterString() { ParameterValue = versionResult.TermsAndConditionsUrl };
+                this.ShowViewModel<ModalWebviewViewModel>(parameter);
+            }
+            catch (Exception ex)
+            {
+                this.Log.AppendException(ex, "ExecuteShowsTacsCommand");
+            }
         }
 
         private void ExecuteChangePinCommand()

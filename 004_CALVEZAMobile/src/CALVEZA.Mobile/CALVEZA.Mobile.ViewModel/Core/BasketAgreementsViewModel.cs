@@ -113,6 +113,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
             BusyMessage = AppResources.Waiting_General;
             IsBusy = true;
 
+            try
             {
                 BasketAgreement termsAndConditions = await basketModel.LoadBasketAgreements();
                 hasEmergencyContactInfo = termsAndConditions.EmergencyContactInfo != null;
@@ -125,6 +126,10 @@ namespace CALVEZA.Mobile.ViewModel.Core
                     TermsText = activeTerms.Text;
                     ConfirmationText = activeTerms.ConfirmationText;
                 }
+            }
+            catch (Exception ex)
+            {
+                Log.AppendException(ex, "Init");
             }
 
             IsBusy = false;
@@ -170,6 +175,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
                 catch (Exception ex)
                 {
                     Log.AppendException(ex, "AcceptTermsExecuted");
+                    ShowViewModel<BasketPopUpViewModel>(new {message = AppResources.DefaultError});
                 }
             }
 

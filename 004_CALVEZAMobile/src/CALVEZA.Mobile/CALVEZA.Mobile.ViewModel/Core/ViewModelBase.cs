@@ -286,6 +286,18 @@ namespace CALVEZA.Mobile.ViewModel.Core
             ShowViewModel<WebviewViewModel>(new ParameterString {ParameterValue = webAddress});
         }
 
+        // the view is gone: stop the connectivity delegate set in the constructor, which would keep this view model alive
+        public void ReleaseConnectivityChanged()
+        {
+            try
+            {
+                CrossConnectivity.Current.ConnectivityChanged -= CurrentConnectivityChanged;
+            }
+            catch (Exception)
+            {
+            }
+        }
+
         protected void CurrentConnectivityChanged(object sender, ConnectivityChangedEventArgs e)
         {
             try

@@ -142,7 +142,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
 
 		public async void Init(ParameterKey key)
 		{
-			viewKey = key;
+			viewKey = key ?? new ParameterKey();
 			var forceRefresh = key != null && key.ForceRefresh;
 			this.BusyMessage = AppResources.Waiting_General;
 			if (forceRefresh) IsRefreshing = true; else IsBusy = true;
@@ -204,7 +204,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
 
 		private async void ExecuteAddTicketToBasketCommand()
 		{
-			BusyMessage = AppResources.Waiting_General;
+			membershipSelectionViewModel.BusyMessage = AppResources.Waiting_General;
 			membershipSelectionViewModel.IsBusy = true;
 			var basketResult = await basketModel.LoadBasket(false);
 			if (basketResult.Basket.Items.FirstOrDefault(p => p.ProductId == Membership.Id)==null)

@@ -104,7 +104,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
         /// </summary>        
         public async void Init(ParameterKey key)
         {            
-			this.viewKey = key;
+			this.viewKey = key ?? new ParameterKey();
             var forceRefresh = key != null && key.ForceRefresh;
             BusyMessage = AppResources.Waiting_General;
 			if (forceRefresh)

@@ -96,6 +96,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
 
         internal void ExecuteShareCommand()
         {
+            if (Content == null) return;
             shareTask.ShareLink(Content.Title, AppResources.Share_Text, Content.Url);
         }
     }    

@@ -106,7 +106,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
         /// </summary>        
         public async void Init(ParameterKey key)
         {
-            viewKey = key;
+            viewKey = key ?? new ParameterKey();
             var forceRefresh = key != null && key.ForceRefresh;
             BusyMessage = AppResources.Waiting_General;
 			if (forceRefresh)
@@ -119,14 +119,21 @@ namespace CALVEZA.Mobile.ViewModel.Core
 			}
 			NoContentLabel = AppResources.Waiting_General;
 
-            // Get the navigation parameters from cache
-            var paramDictionary = await GetNavigationItemFromCache(key);
+            try
+            {
+                // Get the navigation parameters from cache
+                var paramDictionary = await GetNavigationItemFromCache(key);
 
-            var settings = await applicationModel.Settings(false);
-            var items = await newsModel.News(paramDictionary, forceRefresh);
-            News = items.Select(x => (NewsListItemDto)x.MapToDto(settings.BaseUrl)).ToArray();
+                var settings = await applicationModel.Settings(false);
+                var items = await newsModel.News(paramDictionary, forceRefresh);
+                News = items.Select(x => (NewsListItemDto)x.MapToDto(settings.BaseUrl)).ToArray();
 
-            NoContentLabel = News.Any() == false ? AppResources.General_NoContent : string.Empty;
+                NoContentLabel = News.Any() == false ? AppResources.General_NoContent : string.Empty;
+            }
+            catch (Exception ex)
+            {
+                Log.AppendException(ex, "Init");
+            }
             IsRefreshing = false;
             IsBusy = false;
             IsShowingNoItemsFound = true;

@@ -103,12 +103,19 @@ namespace CALVEZA.Mobile.ViewModel.Core
 
       if (message.IsSuccess)
       {
-        var settings = await applicationModel.Settings();
+        try
+        {
+            var settings = await applicationModel.Settings();
 
-        var events = await eventModel.EventsLocation(message.Latitude, message.Longitude);
+            var events = await eventModel.EventsLocation(message.Latitude, message.Longitude);
 
-        NoContentLabel = events.Any() ? string.Empty : AppResources.General_NoContent;
-        Events = events.Select(x => Mappings.MapToEventListItemDto(x, settings.BaseUrl)).ToArray();
+            NoContentLabel = events.Any() ? string.Empty : AppResources.General_NoContent;
+            Events = events.Select(x => Mappings.MapToEventListItemDto(x, settings.BaseUrl)).ToArray();
+        }
+        catch (System.Exception ex)
+        {
+            Log.AppendException(ex, "FoundLocation");
+        }
       }
       else
       {

@@ -220,8 +220,8 @@ namespace CALVEZA.Mobile.ViewModel.Core
       IntroText = this.GetFieldGroupHelpText(settings.FormFieldGroupItems, ApiSettings.FormFieldGroups.MemberPreRegister);
       PinLabel = this.GetFieldLabel(memberFields, ApiSettings.FormFields.Pin);
       PinHint = this.GetFieldHint(memberFields, ApiSettings.FormFields.Pin);
-      RegistrationCodeHint = this.GetFieldLabel(memberFields, ApiSettings.FormFields.MemberPreRegistrationCode);
-      RegistrationCodeLabel = this.GetFieldHint(memberFields, ApiSettings.FormFields.MemberPreRegistrationCode);
+      RegistrationCodeHint = this.GetFieldHint(memberFields, ApiSettings.FormFields.MemberPreRegistrationCode);
+      RegistrationCodeLabel = this.GetFieldLabel(memberFields, ApiSettings.FormFields.MemberPreRegistrationCode);
       ConfirmPinLabel = this.GetFieldLabel(memberFields, ApiSettings.FormFields.ConfirmPin);
       ConfirmPinHint = this.GetFieldHint(memberFields, ApiSettings.FormFields.ConfirmPin);
       MobileNumberLabel = this.GetFieldLabel(memberFields, ApiSettings.FormFields.MobileNumber);
@@ -245,7 +245,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
     /// </returns>
     internal bool CanExecuteRegisterCommand()
     {
-      var check = (!string.IsNullOrEmpty(Pin));
+      var check = (!IsBusy && !string.IsNullOrEmpty(Pin));
       if (string.IsNullOrEmpty(ConfirmPin))
         check = false;
 

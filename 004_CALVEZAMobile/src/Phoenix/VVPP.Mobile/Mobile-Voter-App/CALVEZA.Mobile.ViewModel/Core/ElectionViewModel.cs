@@ -87,18 +87,25 @@ namespace CALVEZA.Mobile.ViewModel.Core
                 this.IsBusy = true;
             }
 
-            var paramDictionary = await this.GetNavigationItemFromCache(key);
-
-            var settings = await this.applicationModel.Settings(false);
-            var electionResult = await this.electionModel.Elections(paramDictionary, forceRefresh);
-
-            if (electionResult != null)
+            try
             {
-                this.ElectionItems = electionResult.Where(x => x.Type == ElectionType.VoterPost).Select(e => e.MapToElectionListItemDto(settings.BaseUrl)).ToList();
+                var paramDictionary = await this.GetNavigationItemFromCache(key);
+
+                var settings = await this.applicationModel.Settings(false);
+                var electionResult = await this.electionModel.Elections(paramDictionary, forceRefresh);
+
+                if (electionResult != null)
+                {
+                    this.ElectionItems = electionResult.Where(x => x.Type == ElectionType.VoterPost).Select(e => e.MapToElectionListItemDto(settings.BaseUrl)).ToList();
+                }
+                else
+                {
+                    this.NoContentLabel = AppResources.NoElectionsText;
+                }
             }
-            else
+            catch (System.Exception ex)
             {
-                this.NoContentLabel = AppResources.NoElectionsText;
+                this.Log.AppendException(ex, "LoadElectionItems");
             }
 
             this.IsRefreshing = false;
