@@ -59,6 +59,11 @@ namespace CALVEZA.Mobile.Tests.Jobs
             Assert.Contains("basketTotal: £75.00", app.Do("tap qtyPlus#1"));
             Assert.Equal(3, Basket(app).Lines.Single(l => l.Key == 101).Value);
             Assert.Contains("== BasketCustomisationView", app.Do("tap checkout"));
+            app.Do("back");
+            app.Server.Dispose();
+            var offline = app.Do("tap checkout");
+            Assert.Contains("Something went wrong. Please try again.", offline);
+            Assert.DoesNotContain("busy:", offline);
         }
 
         [Fact]

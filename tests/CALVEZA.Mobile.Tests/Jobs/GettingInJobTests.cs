@@ -51,6 +51,8 @@ namespace CALVEZA.Mobile.Tests.Jobs
             Assert.Contains("== LoginView", app.Do("back"));
             app.Do("type txtPin 9999");
             Assert.Contains("The PIN is not correct.", app.Do("tap login"));
+            app.Server.State.Devices.Clear(); // refused with a text, not a 200 with a Message
+            Assert.Contains("This device is not registered. Please register again.", app.Do("tap login"));
             Assert.Contains("Continue", app.Do("tap txtReRegister"));
             Assert.Contains("== RegisterView", app.Do("tap Continue"));
         }
@@ -76,6 +78,9 @@ namespace CALVEZA.Mobile.Tests.Jobs
             app.Do("open mslmobile-invite://INVITE42");
             app.Do("type mobile 07700900009");
             app.Do("type pin 1234");
+            app.Do("type confirmPin 1243");
+            Assert.Contains("The PINs do not match.", app.Do("tap register"));
+            Assert.Empty(app.Server.State.Sessions);
             app.Do("type confirmPin 1234");
             Assert.Contains("Registration failed. Please try again.", app.Do("tap register"));
             app.Do("type mobile 07700900002");

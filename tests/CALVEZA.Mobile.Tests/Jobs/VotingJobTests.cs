@@ -33,6 +33,18 @@ namespace CALVEZA.Mobile.Tests.Jobs
         }
 
         [Fact]
+        public void Profile_NotSavedIsSaid()
+        {
+            using var app = new JobApp();
+            app.SignIn();
+            app.Do("item content Officer Elections 2027");
+            app.Do("item posts Trustees");
+            app.Do("tap accept");
+            app.Server.Dispose();
+            Assert.Contains("Something went wrong. Please try again.", app.Do("tap updateProfile"));
+        }
+
+        [Fact]
         public void Vote_PreferencesRecordedInOrder_NextPost_AbstainAndReset_BackToThePosts()
         {
             using var app = new JobApp();

@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using Cirrious.CrossCore;
 using Cirrious.MvvmCross.ViewModels;
 using Cirrious.MvvmCross.Views;
+using CALVEZA.Mobile.Common.Resources;
 using CALVEZA.Mobile.Model;
 using CALVEZA.Mobile.Model.DataObjects;
 using CALVEZA.Mobile.Model.Enumerations;
@@ -16,7 +17,7 @@ using Xunit;
 
 namespace CALVEZA.Mobile.Tests.ViewModel
 {
-    // A model answering each method with the result set for its name (as a completed task).
+    // A model answering each method with the result set for its name (as a completed task, unless the result is a task).
     public class FakeModel<T> : DispatchProxy
     {
         public readonly Dictionary<string, object> Results = new Dictionary<string, object>();
@@ -33,6 +34,7 @@ namespace CALVEZA.Mobile.Tests.ViewModel
         {
             Calls.Add(args);
             Results.TryGetValue(method.Name, out var result);
+            if (result is Task task) return task; // an answer still to come
             var type = method.ReturnType.GetGenericArguments().Single();
             return typeof(Task).GetMethod(nameof(Task.FromResult)).MakeGenericMethod(type).Invoke(null, new[] { result });
         }
@@ -79,6 +81,8 @@ namespace CALVEZA.Mobile.Tests.ViewModel
             Assert.Equal("ConfirmPin", Assert.Single(result.Errors).PropertyName);
             invited.ConfirmPin = "1234";
             Assert.True(new InvitedViewModelValidator().Validate(invited).IsValid);
+            var confirmRegister = new ConfirmRegisterViewModel(null, null, null, null, null) { Pin = "1234", ConfirmPin = "1243" };
+            Assert.Equal(AppResources.Registration_ConfirmPin_MustMatch, Assert.Single(new ConfirmRegisterViewModelValidator().Validate(confirmRegister).Errors).ErrorMessage);
 
             var nextOfKin = new BasketNextOfKinViewModel(null, null, null, null, null, null) { Email = "not-an-email" };
             Assert.Equal("Email", Assert.Single(new BasketNextOfKinViewModelValidator().Validate(nextOfKin).Errors).PropertyName);
@@ -88,6 +92,21 @@ namespace CALVEZA.Mobile.Tests.ViewModel
             var checkout = new CheckoutViewModel(null, null, null, null, null, null)
                 { FirstName = "Ann", LastName = "Lee", Email = "ann@", AddressLine1 = "1 Road", City = "Town", Postcode = "AB1 2CD" };
             Assert.Equal(new[] { "Email" }, new CheckoutViewModelValidator().Validate(checkout).Errors.Select(e => e.PropertyName).Distinct());
+        }
+
+        [Fact]
+        public void AFormsCommandStaysDisabledWhileItsRequestRuns()
+        {
+            var memberModel = FakeModel<IMemberModel>.Make(out var fake);
+            var answer = new TaskCompletionSource<RegisterStatus>();
+            fake.Results["RequestInvite"] = answer.Task;
+            var requestInvite = new RequestInviteViewModel(null, null, null, null, memberModel) { SuppliedInfo = "S1001" };
+            Assert.True(requestInvite.RegisterCommand.CanExecute(null));
+
+            requestInvite.RegisterCommand.Execute(null);
+            Assert.False(requestInvite.RegisterCommand.CanExecute(null));
+            answer.SetResult(new RegisterStatus { ErrorMessage = "Not known." });
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => requestInvite.RegisterCommand.CanExecute(null), 5000));
         }
 
         [Theory]

@@ -263,69 +263,77 @@ namespace CALVEZA.Mobile.ViewModel.Core
     {
       this.IsBusy = true;
 
-      var basketstaus = (await this.basketModel.LoadBasket(true)).Basket.Status.MapToDto();
-
-      if (basketstaus.HasRequirements && !basketstaus.RequirementsMet)
+      try
       {
-        // PopUp
-        this.ShowViewModel<BasketPopUpViewModel>(new
+        var basketstaus = (await this.basketModel.LoadBasket(true)).Basket.Status.MapToDto();
+
+        if (basketstaus.HasRequirements && !basketstaus.RequirementsMet)
         {
-          message = basketstaus.Message
-        });
-        this.IsBusy = false;
+          // PopUp
+          this.ShowViewModel<BasketPopUpViewModel>(new
+          {
+            message = basketstaus.Message
+          });
+          this.IsBusy = false;
 
-        return;
-      }
-
-      if (basketstaus.HasCustomisations && !fromCustomisation && !fromAgreements && !fromFulfilment)
-      {
-        this.ShowViewModel<BasketCustomisationViewModel>();
-
-        this.IsBusy = false;
-
-        return;
-      }
-
-      if (basketstaus.HasSubmissions && !fromAgreements && !fromFulfilment)
-      {
-        var response = await this.basketModel.LoadBasketAgreements();
-        if (response.Agreements?.Count > 0)
-        {
-          this.ShowViewModel<BasketAgreementsViewModel>();
-        }
-        else if (response.EmergencyContactInfo != null)
-        {
-          this.ShowViewModel<BasketNextOfKinViewModel>();
-        }
-        else
-        {
-          this.ShowNextViewModel(false, true, false);
           return;
         }
 
-        this.IsBusy = false;
-
-        return;
-      }
-      if (basketstaus.HasFulfilment && !fromFulfilment)
-      {
-        this.ShowViewModel<BasketFulfilmentViewModel>();
-
-        this.IsBusy = false;
-
-        return;
-      }
-
-      if (basketstaus.IsReadyForCheckout)
-      {
-        this.ShowViewModel<CheckoutViewModel>();
-      }
-      else
-      {
-        this.ShowViewModel<BasketPopUpViewModel>(new
+        if (basketstaus.HasCustomisations && !fromCustomisation && !fromAgreements && !fromFulfilment)
         {
-          message = basketstaus.Message
-        });
+          this.ShowViewModel<BasketCustomisationViewModel>();
+
+          this.IsBusy = false;
+
+          return;
+        }
+
+        if (basketstaus.HasSubmissions && !fromAgreements && !fromFulfilment)
+        {
+          var response = await this.basketModel.LoadBasketAgreements();
+          if (response.Agreements?.Count > 0)
+          {
+            this.ShowViewModel<BasketAgreementsViewModel>();
+          }
+          else if (response.EmergencyContactInfo != null)
+          {
+            this.ShowViewModel<BasketNextOfKinViewModel>();
+          }
+          else
+          {
+            this.ShowNextViewModel(false, true, false);
+            return;
+          }
+
+          this.IsBusy = false;
+
+          return;
+        }
+        if (basketstaus.HasFulfilment && !fromFulfilment)
+        {
+          this.ShowViewModel<BasketFulfilmentViewModel>();
+
+          this.IsBusy = false;
+
+          return;
+        }
+
+        if (basketstaus.IsReadyForCheckout)
+        {
+          this.ShowViewModel<CheckoutViewModel>();
+        }
+        else
+        {
+          this.ShowViewModel<BasketPopUpViewModel>(new
+          {
+            message = basketstaus.Message
+          });
+        }
+      }
+      catch (Exception ex)
+      {
+        this.Log.AppendException(ex, "ShowNextViewModel");
+        this.ShowViewModel<BasketPopUpViewModel>(new { message = AppResources.DefaultError });
       }
 
       this.IsBusy = false;
