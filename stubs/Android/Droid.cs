@@ -187,8 +187,12 @@ namespace Cirrious.MvvmCross.Binding.Droid.Views
         public virtual object GetRawItem(int position) => itemsSource.Cast<object>().ElementAt(position);
         public override View GetView(int position, View convertView, ViewGroup parent) => GetBindableView(convertView, GetRawItem(position), ItemTemplateId);
 
-        protected virtual View GetBindableView(View convertView, object dataContext, int templateId) =>
-            templateId == 0 ? new TextView(context) { Text = dataContext?.ToString() } : new MvxListItemView(context, templateId, dataContext);
+        // a row of the same template is reused, re-bound to the item
+        protected virtual View GetBindableView(View convertView, object dataContext, int templateId)
+        {
+            if (templateId != 0 && convertView is MvxListItemView row && row.TemplateId == templateId) { row.BindingContext.DataContext = dataContext; return row; }
+            return templateId == 0 ? new TextView(context) { Text = dataContext?.ToString() } : new MvxListItemView(context, templateId, dataContext);
+        }
 
         private void Changed(object sender, NotifyCollectionChangedEventArgs e) => NotifyDataSetChanged();
     }
@@ -197,10 +201,12 @@ namespace Cirrious.MvvmCross.Binding.Droid.Views
     {
         public MvxListItemView(Context context, int templateId, object source) : base(context)
         {
+            TemplateId = templateId;
             BindingContext = new MvxAndroidBindingContext(context, source);
             ((IMvxAndroidBindingContext)BindingContext).BindingInflate(templateId, this, true);
         }
 
+        public int TemplateId { get; }
         public IMvxBindingContext BindingContext { get; set; }
     }
 

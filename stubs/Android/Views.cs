@@ -242,7 +242,8 @@ namespace Android.Widget
         public void NotifyDataSetChanged() => Changed?.Invoke(this, EventArgs.Empty);
     }
 
-    // rows = the adapter's views, rebuilt when its data changes
+    // rows = the adapter's views, rebuilt when its data changes: as on a phone, the rows shown are handed back to the
+    // adapter to reuse (convertView); a new adapter gets none
     public class ListView : ViewGroup
     {
         public ListView(Context context) : base(context) { }
@@ -258,6 +259,7 @@ namespace Android.Widget
                 if (adapter != null) adapter.Changed -= Rebuild;
                 adapter = value;
                 if (adapter != null) adapter.Changed += Rebuild;
+                RemoveAllViews();
                 Rebuild(this, EventArgs.Empty);
             }
         }
@@ -265,8 +267,9 @@ namespace Android.Widget
 
         private void Rebuild(object sender, EventArgs e)
         {
+            var shown = Children.ToList();
             RemoveAllViews();
-            for (var i = 0; adapter != null && i < adapter.Count; i++) AddView(adapter.GetView(i, null, this));
+            for (var i = 0; adapter != null && i < adapter.Count; i++) AddView(adapter.GetView(i, i < shown.Count ? shown[i] : null, this));
         }
     }
 

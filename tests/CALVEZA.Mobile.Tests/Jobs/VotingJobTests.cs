@@ -57,7 +57,8 @@ namespace CALVEZA.Mobile.Tests.Jobs
             foreach (var name in new[] { "Charles", "Florence", "Rosalind" }) app.Do("item candidates " + name);
             app.Do("tap editBallot");
             app.Do("tap moveUp#3");
-            app.Do("tap removeCandidate#1");
+            Assert.Matches(@"(?s)1\. Rosalind Franklin\s+moveUp#1.*2\. Charles Babbage\s+moveUp#2.*3\. Florence", app.Do("tap moveUp#2")); // rows reused by the list
+            app.Do("tap removeCandidate#2");
             Assert.Contains("(2 places available)", app.Do("tap postInfo"));
             app.Do("tap ok");
             Assert.Matches(@"1\. 1\s+Rosalind Franklin\s+2\. 2\s+Florence Nightingale", app.Do("tap castVote"));

@@ -44,13 +44,14 @@ namespace CALVEZA.Mobile.Android.Views.Voting
             protected override View GetBindableView(View convertView, object dataContext, int templateId)
             {
                 var row = base.GetBindableView(convertView, dataContext, templateId);
-                var choice = (ElectionCandidateEditDto)dataContext;
+                if (row == convertView) return row; // a reused row keeps its handlers, which act on the choice it shows now
+                var rowContext = ((IMvxBindingContextOwner)row).BindingContext;
                 row.FindViewById<View>(Resource.Id.moveUp).Click += (s, e) =>
                 {
-                    var position = viewModel.Candidates.IndexOf(choice);
+                    var position = viewModel.Candidates.IndexOf((ElectionCandidateEditDto)rowContext.DataContext);
                     if (position > 0) viewModel.Candidates.Move(position, position - 1);
                 };
-                row.FindViewById<View>(Resource.Id.removeCandidate).Click += (s, e) => viewModel.RemoveCandidate(viewModel.Candidates.IndexOf(choice));
+                row.FindViewById<View>(Resource.Id.removeCandidate).Click += (s, e) => viewModel.RemoveCandidate(viewModel.Candidates.IndexOf((ElectionCandidateEditDto)rowContext.DataContext));
                 return row;
             }
         }
