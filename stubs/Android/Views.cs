@@ -285,11 +285,12 @@ namespace Android.Webkit
     public class WebViewClient
     {
         public virtual bool ShouldOverrideUrlLoading(WebView view, string url) => false;
+        public virtual void OnPageFinished(WebView view, string url) { }
     }
 
     // a phone's browser without drawing: shows a page as text; its links are the targets a user taps (numbered from 1).
     // http(s) pages are fetched and redirects followed, after the caller's work. Every navigation but the app's own
-    // LoadUrl/LoadData is offered to the client first.
+    // LoadUrl/LoadData is offered to the client first; a fetched page, once loaded, is reported to it.
     public class WebView : Android.Views.View
     {
         private static readonly HttpClient Web = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false });
@@ -335,6 +336,7 @@ namespace Android.Webkit
                     }
                     var body = await response.Content.ReadAsStringAsync();
                     Page = response.IsSuccessStatusCode ? body : "(HTTP " + (int)response.StatusCode + ") " + body;
+                    client.OnPageFinished(this, Url);
                     return;
                 }
             }

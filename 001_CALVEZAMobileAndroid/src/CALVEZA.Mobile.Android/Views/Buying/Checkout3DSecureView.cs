@@ -6,7 +6,7 @@ using CALVEZA.Mobile.ViewModel.Core;
 
 namespace CALVEZA.Mobile.Android.Views.Basket
 {
-    // posts the 3-D Secure redirect form; the card issuer's return to TermUrl completes the payment
+    // posts the 3-D Secure redirect form; once the card issuer has posted its result to TermUrl and that page has loaded, the payment completes
     [Activity(ScreenOrientation = ScreenOrientation.Portrait)]
     public class Checkout3DSecureView : ViewBase
     {
@@ -25,11 +25,9 @@ namespace CALVEZA.Mobile.Android.Views.Basket
             private readonly Checkout3DSecureViewModel viewModel;
             public TermUrlClient(Checkout3DSecureViewModel viewModel) { this.viewModel = viewModel; }
 
-            public override bool ShouldOverrideUrlLoading(WebView view, string url)
+            public override void OnPageFinished(WebView view, string url)
             {
-                if (!url.StartsWith(viewModel.TermUrl)) return false;
-                viewModel.CompletePayment(viewModel.InvoiceNumber);
-                return true;
+                if (url.StartsWith(viewModel.TermUrl)) viewModel.CompletePayment(viewModel.InvoiceNumber);
             }
         }
     }
