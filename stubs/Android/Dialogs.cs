@@ -30,6 +30,7 @@ namespace Android.App
         public void SetCancelable(bool cancelable) => Cancelable = cancelable;
         public void Show() { if (!IsShowing) Os.Dialogs.Add(this); }
         public void Hide() => Os.Dialogs.Remove(this);
+        public void Dismiss() => Hide();
         public void Cancel() => Hide();
 
         // a tap on one of its buttons: the dialog closes, then the button's handler runs

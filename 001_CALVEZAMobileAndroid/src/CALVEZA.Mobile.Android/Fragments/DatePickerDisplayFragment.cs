@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Android.App;
 using Android.OS;
 using Android.Views;
@@ -17,11 +18,11 @@ namespace CALVEZA.Mobile.Android.Fragments
         {
             var view = inflater.Inflate(Resource.Layout.fragment_date, container, false);
             var date = view.FindViewById<EditText>(Resource.Id.fragmentDate);
-            date.Text = FragmentDate.ToString("yyyy-MM-dd");
+            date.Text = FragmentDate.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
             date.TextChanged += (sender, e) =>
             {
                 DateTime value;
-                if (!DateTime.TryParse(date.Text, out value)) return;
+                if (!DateTime.TryParseExact(date.Text, "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out value)) return;
                 FragmentDate = value;
                 FragmentDateTimeChanged?.Invoke(this, EventArgs.Empty);
             };

@@ -24,7 +24,7 @@ namespace CALVEZA.Mobile.Android.UI
         public bool Visible
         {
             get { return dialog.IsShowing; }
-            set { if (value) dialog.Show(); else dialog.Hide(); }
+            set { if (value) dialog.Show(); else dialog.Dismiss(); }
         }
     }
 }

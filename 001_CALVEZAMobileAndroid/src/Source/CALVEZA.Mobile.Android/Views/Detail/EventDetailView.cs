@@ -96,7 +96,7 @@ namespace CALVEZA.Mobile.Android.Views.Detail
             backgroundImageView = FindViewById<BaseImageView>(Resource.Id.eventPhotoImageView);
 
             var locationPhone = FindViewById<TextView>(Resource.Id.contactimeLocation);
-            locationPhone.PaintFlags = PaintFlags.UnderlineText;
+            locationPhone.PaintFlags |= PaintFlags.UnderlineText;
         }
 
         private float scale;
