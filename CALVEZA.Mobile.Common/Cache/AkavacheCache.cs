@@ -15,8 +15,7 @@ namespace CALVEZA.Mobile.Common.Cache
 
         public async Task<IEnumerable<string>> GetAllKeysLocal() 
         {
-            var allKeys = await BlobCache.LocalMachine.GetAllKeys();
-            return allKeys;
+            return await BlobCache.LocalMachine.GetAllKeys();
         }
 
         public async Task<T> GetAndFetchLatestLocal<T>(string key, Func<Task<T>> dataLoader, 
@@ -27,8 +26,7 @@ namespace CALVEZA.Mobile.Common.Cache
 
         public async Task<T> GetObjectLocal<T>(string key)
         {
-            var cachedObject = await BlobCache.LocalMachine.GetObject<T>(key);
-            return cachedObject;
+            return await BlobCache.LocalMachine.GetObject<T>(key);
         }
 
         public async Task<T> GetOrFetchObjectLocal<T>(string key, Func<Task<T>> dataLoader, DateTimeOffset? absoluteExpiration = null)
@@ -54,8 +52,7 @@ namespace CALVEZA.Mobile.Common.Cache
 
         public async Task<Unit> InvalidateLocal(IEnumerable<string> keys)
         {
-            var wait = await BlobCache.LocalMachine.Invalidate(keys);
-            return wait;
+            return await BlobCache.LocalMachine.Invalidate(keys);
         }
 
         public async Task<Unit> RemoveExpiredObjects()
