@@ -35,7 +35,7 @@ namespace CALVEZA.Mobile.Android.Views.Auth
             set.Bind(linear).For(p => p.Visibility).To(vm => vm.IsNoInternetConnection).WithConversion(new Converter.BoolVisibilityValueConverter());
 
 
-            this.BindError<LoginView, LoginViewModel>(set, Resource.Id.txtPin, "Pin");
+            this.BindError(set, Resource.Id.txtPin, "Pin");
             set.Apply();
         }
         #endregion

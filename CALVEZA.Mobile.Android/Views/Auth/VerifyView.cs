@@ -30,7 +30,7 @@ namespace CALVEZA.Mobile.Android.Views.Auth
             set.Bind(generalError).For(p => p.Text).To(vm => vm.ErrorMessages).WithConversion(new ErrorDictionaryToStringConverter(), "GeneralError");
             set.Bind(generalError).For(p => p.Visibility).To(vm => vm.ErrorMessages).WithConversion(new ErrorDictionaryToVisibilityConverter(), "GeneralError");
 
-            BindError<VerifyView, VerifyViewModel>(set, Resource.Id.validationcode, "ValidationCode");
+            BindError(set, Resource.Id.validationcode, "ValidationCode");
 
             var layoutInternetError = FindViewById<LinearLayout>(Resource.Id.layoutInternetError);
             set.Bind(layoutInternetError).For(p => p.Visibility).To(vm => vm.IsNoInternetConnection).WithConversion(new BoolVisibilityValueConverter());

@@ -1,4 +1,3 @@
-using System;
 using CALVEZA.Mobile.ViewModel.Core;
 using Android.App;
 using Cirrious.MvvmCross.Binding.Droid.BindingContext;
@@ -25,10 +24,10 @@ namespace CALVEZA.Mobile.Android.Views.Basket
 
 			bindableProgress = new BindableProgress(this, AppResources.Waiting_General);
 			bindingSet.Bind(bindableProgress).For(p => p.Message).To(vm => vm.BusyMessage);
-			bindingSet.Bind(bindableProgress).For(p => (Object)p.Visible).To(vm => vm.IsBusy);
+			bindingSet.Bind(bindableProgress).For(p => p.Visible).To(vm => vm.IsBusy);
 
 			var main = this.FindViewById<LinearLayout>(Resource.Id.BasketFulfilmentView);
-			bindingSet.Bind(main).For(p => (Object)p.Visibility).To(vm => vm.IsNoInternetConnection).WithConversion(new BoolVisibilityValueConverter(), null);
+			bindingSet.Bind(main).For(p => p.Visibility).To(vm => vm.IsNoInternetConnection).WithConversion(new BoolVisibilityValueConverter(), null);
 
 			bindingSet.Apply();
 		}

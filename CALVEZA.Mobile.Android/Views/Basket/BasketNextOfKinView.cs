@@ -1,4 +1,3 @@
-using System;
 using CALVEZA.Mobile.ViewModel.Core;
 using Android.App;
 using Cirrious.MvvmCross.Binding.Droid.BindingContext;
@@ -25,16 +24,16 @@ namespace CALVEZA.Mobile.Android.Views.Basket
 
 			bindableProgress = new BindableProgress(this, AppResources.Waiting_General);
 			bindingSet.Bind(bindableProgress).For(p => p.Message).To(vm => vm.BusyMessage);
-			bindingSet.Bind(bindableProgress).For(p => (Object)p.Visible).To(vm => vm.IsBusy);
+			bindingSet.Bind(bindableProgress).For(p => p.Visible).To(vm => vm.IsBusy);
 
 			var main = this.FindViewById<LinearLayout>(Resource.Id.BasketNextOfKinView);
-			bindingSet.Bind(main).For(p => (Object)p.Visibility).To(vm => vm.IsNoInternetConnection).WithConversion(new BoolVisibilityValueConverter(), null);
+			bindingSet.Bind(main).For(p => p.Visibility).To(vm => vm.IsNoInternetConnection).WithConversion(new BoolVisibilityValueConverter(), null);
 
-			BindError<BasketNextOfKinView, BasketNextOfKinViewModel>(bindingSet, Resource.Id.BasketNextOfKin_TextInput_Name, "Name");
-			BindError<BasketNextOfKinView, BasketNextOfKinViewModel>(bindingSet, Resource.Id.BasketNextOfKin_TextInput_Relationship, "Relationship");
-			BindError<BasketNextOfKinView, BasketNextOfKinViewModel>(bindingSet, Resource.Id.BasketNextOfKin_TextInput_Number, "Number");
-			BindError<BasketNextOfKinView, BasketNextOfKinViewModel>(bindingSet, Resource.Id.BasketNextOfKin_TextInput_Email, "Email");
-			BindError<BasketNextOfKinView, BasketNextOfKinViewModel>(bindingSet, Resource.Id.BasketNextOfKin_TextView_GeneralError, "GeneralError");
+			BindError(bindingSet, Resource.Id.BasketNextOfKin_TextInput_Name, "Name");
+			BindError(bindingSet, Resource.Id.BasketNextOfKin_TextInput_Relationship, "Relationship");
+			BindError(bindingSet, Resource.Id.BasketNextOfKin_TextInput_Number, "Number");
+			BindError(bindingSet, Resource.Id.BasketNextOfKin_TextInput_Email, "Email");
+			BindError(bindingSet, Resource.Id.BasketNextOfKin_TextView_GeneralError, "GeneralError");
 
 			bindingSet.Apply();
 		}

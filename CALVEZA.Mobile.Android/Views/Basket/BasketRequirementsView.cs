@@ -1,4 +1,3 @@
-using System;
 using CALVEZA.Mobile.ViewModel.Core;
 using Android.App;
 using Cirrious.MvvmCross.Binding.Droid.BindingContext;
@@ -25,7 +24,7 @@ namespace CALVEZA.Mobile.Android.Views.Basket
 
 			bindableProgress = new BindableProgress(this, AppResources.Waiting_General);
 			bindingSet.Bind(bindableProgress).For(p => p.Message).To(vm => vm.BusyMessage);
-			bindingSet.Bind(bindableProgress).For(p => (Object)p.Visible).To(vm => vm.IsBusy);
+			bindingSet.Bind(bindableProgress).For(p => p.Visible).To(vm => vm.IsBusy);
 
 			bindingSet.Apply();
 		}

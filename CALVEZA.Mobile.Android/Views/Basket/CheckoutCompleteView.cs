@@ -26,8 +26,8 @@ namespace CALVEZA.Mobile.Android.Views.Basket
 		{
 			MvxFluentBindingDescriptionSet<CheckoutCompleteView, CheckoutCompleteViewModel> set = this.CreateBindingSet<CheckoutCompleteView, CheckoutCompleteViewModel>();
 
-			set.Bind<BindableProgress>(_bindableProgress).For(p => p.Message).To(vm => vm.BusyMessage);
-			set.Bind<BindableProgress>(_bindableProgress).For(p => p.Visible).To(vm => vm.IsBusy);
+			set.Bind(_bindableProgress).For(p => p.Message).To(vm => vm.BusyMessage);
+			set.Bind(_bindableProgress).For(p => p.Visible).To(vm => vm.IsBusy);
 
 			// Main layout - visible when there is no internet connection
 			var mainLayout = FindViewById<LinearLayout>(Resource.Id.mainLayout);

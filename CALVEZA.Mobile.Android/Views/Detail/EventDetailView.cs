@@ -109,7 +109,7 @@ namespace CALVEZA.Mobile.Android.Views.Detail
             width = (int)(width * scale);
             height = (int)(height * scale);
 
-            float diffRatio = Math.Abs(intrinsicWidth - width) - Math.Abs(intrinsicHeight - height) > 0 ? (float)width / (float)intrinsicWidth : (float)height / (float)intrinsicHeight;
+            float diffRatio = Math.Abs(intrinsicWidth - width) - Math.Abs(intrinsicHeight - height) > 0 ? (float)width / intrinsicWidth : (float)height / intrinsicHeight;
 
             Rect r =
                 new Rect(0, 0, (int)(diffRatio * intrinsicWidth), (int)(diffRatio * intrinsicHeight));

@@ -8,7 +8,6 @@ using CALVEZA.Mobile.Android.UI;
 using CALVEZA.Mobile.Android.Converter;
 
 using Android.Widget;
-using System.Windows.Input;
 using Android.Graphics;
 using CALVEZA.Mobile.Common.Resources;
 using Android.Views;
@@ -36,7 +35,7 @@ namespace CALVEZA.Mobile.Android.Views.Detail
 
 		public bool OnMenuItemClick (IMenuItem menuItem)
 		{
-			((ICommand)((NewsArticleViewModel)ViewModel).ShareCommand).Execute (null);
+			((NewsArticleViewModel)ViewModel).ShareCommand.Execute (null);
 
 			return true;
 		}
