@@ -63,10 +63,7 @@ namespace CALVEZA.Mobile.Android.Views.Auth
             builder.SetTitle("Warning");
             builder.SetMessage(AppResources.Login_ResetPin_Warning);
             builder.SetCancelable(false);
-            builder.SetNegativeButton("Cancel", delegate
-            {
-                return;
-            });
+            builder.SetNegativeButton("Cancel", delegate { });
             builder.SetPositiveButton("Continue", delegate
             {
                 ((LoginViewModel)ViewModel).ReRegisterCommand.Execute();

@@ -60,8 +60,7 @@ namespace CALVEZA.Mobile.Android.Views.Detail
             var bindings = this.CreateBindingSet<EventDetailView, EventDetailViewModel>();
 
             var htmlView = FindViewById<ContentWebView>(Resource.Id.contentWebView);
-            var bindableWebView = bindings.Bind(htmlView);
-            bindableWebView.For(p => p.Html).To(vm => vm.Content.Content);
+            bindings.Bind(htmlView).For(p => p.Html).To(vm => vm.Content.Content);
             bindings.Bind(htmlView).For(p => p.Command).To(vm => vm.OpenWebViewCommand);
 
             bindableProgress = new BindableProgress(this, AppResources.Waiting_General);
@@ -111,10 +110,7 @@ namespace CALVEZA.Mobile.Android.Views.Detail
 
             float diffRatio = Math.Abs(intrinsicWidth - width) - Math.Abs(intrinsicHeight - height) > 0 ? (float)width / intrinsicWidth : (float)height / intrinsicHeight;
 
-            Rect r =
-                new Rect(0, 0, (int)(diffRatio * intrinsicWidth), (int)(diffRatio * intrinsicHeight));
-
-            drawable.Bounds = r;
+            drawable.Bounds = new Rect(0, 0, (int)(diffRatio * intrinsicWidth), (int)(diffRatio * intrinsicHeight));
             return drawable;
         }
     }
