@@ -35,9 +35,9 @@ namespace CALVEZA.Mobile.Android.Views
             var set = this.CreateBindingSet<InvitedView, InvitedViewModel>();
 
             set.Bind(bindableProgress).For(p => p.Visible).To(vm => vm.IsBusy);
-            var title = FindViewById<TextView>(Resource.Id.InvitedView_Txt_Title);
-            set.Bind(title).For(p => p.Text).To(vm => vm.ErrorMessages).WithConversion(new ErrorDictionaryToStringConverter(), "GeneralError");
-            set.Bind(title).For(p => p.Visibility).To(vm => vm.ErrorMessages).WithConversion(new ErrorDictionaryToVisibilityConverter(), "GeneralError");
+            var generalError = FindViewById<TextView>(Resource.Id.InvitedView_Txt_Title);
+            set.Bind(generalError).For(p => p.Text).To(vm => vm.ErrorMessages).WithConversion(new ErrorDictionaryToStringConverter(), "GeneralError");
+            set.Bind(generalError).For(p => p.Visibility).To(vm => vm.ErrorMessages).WithConversion(new ErrorDictionaryToVisibilityConverter(), "GeneralError");
             var errorContainer = FindViewById<LinearLayout>(Resource.Id.InvitedView_Grp_Errors);
             set.Bind(errorContainer).For(p => p.Visibility).To(vm => vm.IsNoInternetConnection)
                 .WithConversion(new BoolVisibilityValueConverter(), null);

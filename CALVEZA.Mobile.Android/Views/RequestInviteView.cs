@@ -36,9 +36,9 @@ namespace CALVEZA.Mobile.Android.Views
             var errorContainer = FindViewById<LinearLayout>(Resource.Id.InvitedView_Grp_Errors);
             set.Bind(errorContainer).For(p => p.Visibility).To(vm => vm.IsNoInternetConnection)
                 .WithConversion(new BoolVisibilityValueConverter(), null);
-            var title = FindViewById<TextView>(Resource.Id.InvitedView_Txt_Title);
-            set.Bind(title).For(p => p.Text).To(vm => vm.ErrorMessages).WithConversion(new ErrorDictionaryToStringConverter(), "GeneralError");
-            set.Bind(title).For(p => p.Visibility).To(vm => vm.ErrorMessages).WithConversion(new ErrorDictionaryToVisibilityConverter(), "GeneralError");
+            var generalError = FindViewById<TextView>(Resource.Id.InvitedView_Txt_Title);
+            set.Bind(generalError).For(p => p.Text).To(vm => vm.ErrorMessages).WithConversion(new ErrorDictionaryToStringConverter(), "GeneralError");
+            set.Bind(generalError).For(p => p.Visibility).To(vm => vm.ErrorMessages).WithConversion(new ErrorDictionaryToVisibilityConverter(), "GeneralError");
             this.BindError(set, Resource.Id.RequestInviteView_Txt_Email_Error, "EmailAddress");
             set.Apply();
         }

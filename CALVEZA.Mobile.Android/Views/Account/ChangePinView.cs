@@ -20,9 +20,9 @@ namespace CALVEZA.Mobile.Android.Views.Account
 
             var set = this.CreateBindingSet<ChangePinView, ChangePinViewModel>();
             set.Bind(bindableProgress).For(p => p.Visible).To(vm => vm.IsBusy);
-            var txtField = FindViewById<global::Android.Widget.TextView>(Resource.Id.txtGeneralError);
-            set.Bind(txtField).For(p => p.Text).To(vm => vm.ErrorMessages).WithConversion(new Converter.ErrorDictionaryToStringConverter(), "GeneralError");
-            set.Bind(txtField).For(p => p.Visibility).To(vm => vm.ErrorMessages).WithConversion(new Converter.ErrorDictionaryToVisibilityConverter(), "GeneralError");
+            var generalError = FindViewById<global::Android.Widget.TextView>(Resource.Id.txtGeneralError);
+            set.Bind(generalError).For(p => p.Text).To(vm => vm.ErrorMessages).WithConversion(new Converter.ErrorDictionaryToStringConverter(), "GeneralError");
+            set.Bind(generalError).For(p => p.Visibility).To(vm => vm.ErrorMessages).WithConversion(new Converter.ErrorDictionaryToVisibilityConverter(), "GeneralError");
             this.BindError(set, Resource.Id.currentPin, "CurrentPin");
             this.BindError(set, Resource.Id.newPin, "NewPin");
             this.BindError(set, Resource.Id.confirmPin, "ConfirmNewPin");

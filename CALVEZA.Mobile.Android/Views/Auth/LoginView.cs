@@ -27,12 +27,12 @@ namespace CALVEZA.Mobile.Android.Views.Auth
             set.Bind(bindableProgress).For(p => p.Visible).To(vm => vm.IsBusy);
 
             // Bind Field Messages
-            var txtField = FindViewById<global::Android.Widget.TextView>(Resource.Id.txtGeneralError);
-            set.Bind(txtField).For(p => p.Text).To(vm => vm.ErrorMessages).WithConversion(new Converter.ErrorDictionaryToStringConverter(), "GeneralError");
-            set.Bind(txtField).For(p => p.Visibility).To(vm => vm.ErrorMessages).WithConversion(new Converter.ErrorDictionaryToVisibilityConverter(), "GeneralError");
-            var linear = FindViewById<global::Android.Widget.LinearLayout>(Resource.Id.LinBody);
+            var generalError = FindViewById<global::Android.Widget.TextView>(Resource.Id.txtGeneralError);
+            set.Bind(generalError).For(p => p.Text).To(vm => vm.ErrorMessages).WithConversion(new Converter.ErrorDictionaryToStringConverter(), "GeneralError");
+            set.Bind(generalError).For(p => p.Visibility).To(vm => vm.ErrorMessages).WithConversion(new Converter.ErrorDictionaryToVisibilityConverter(), "GeneralError");
+            var layoutInternetError = FindViewById<global::Android.Widget.LinearLayout>(Resource.Id.LinBody);
 
-            set.Bind(linear).For(p => p.Visibility).To(vm => vm.IsNoInternetConnection).WithConversion(new Converter.BoolVisibilityValueConverter());
+            set.Bind(layoutInternetError).For(p => p.Visibility).To(vm => vm.IsNoInternetConnection).WithConversion(new Converter.BoolVisibilityValueConverter());
 
 
             this.BindError(set, Resource.Id.txtPin, "Pin");

@@ -30,32 +30,32 @@ namespace CALVEZA.Mobile.Android.Views.Auth
             set.Bind(bindableProgress).For(p => p.Message).To(vm => vm.BusyMessage);
             set.Bind(bindableProgress).For(p => p.Visible).To(vm => vm.IsBusy);
 
-            var lLoaderLayout = FindViewById<LinearLayout>(Resource.Id.loader_layout);
-            set.Bind(lLoaderLayout).For(p => p.Visibility).To(vm => vm.IsNoInternetConnection)
+            var layoutInternetError = FindViewById<LinearLayout>(Resource.Id.loader_layout);
+            set.Bind(layoutInternetError).For(p => p.Visibility).To(vm => vm.IsNoInternetConnection)
                 .WithConversion(new BoolVisibilityValueConverter(), null);
 
-            var lViewTop = FindViewById<EditText>(Resource.Id.EditText01);
-            set.Bind(lViewTop).For(p => p.Visibility).To(vm => vm.ShowFirstName)
+            var firstName = FindViewById<EditText>(Resource.Id.EditText01);
+            set.Bind(firstName).For(p => p.Visibility).To(vm => vm.ShowFirstName)
                 .WithConversion(new BoolVisibilityValueConverter(), null);
 
-            var lViewTop2 = FindViewById<EditText>(Resource.Id.EditText03);
-            set.Bind(lViewTop2).For(p => p.Visibility).To(vm => vm.ShowLastName)
+            var lastName = FindViewById<EditText>(Resource.Id.EditText03);
+            set.Bind(lastName).For(p => p.Visibility).To(vm => vm.ShowLastName)
                 .WithConversion(new BoolVisibilityValueConverter(), null);
 
-            var lViewTop3 = FindViewById<EditText>(Resource.Id.EditText04);
-            set.Bind(lViewTop3).For(p => p.Visibility).To(vm => vm.ShowLastName)
+            var editText04 = FindViewById<EditText>(Resource.Id.EditText04);
+            set.Bind(editText04).For(p => p.Visibility).To(vm => vm.ShowLastName)
                 .WithConversion(new BoolVisibilityValueConverter(), null);
 
-            var lViewTop4 = FindViewById<EditText>(Resource.Id.EditText05);
-            set.Bind(lViewTop4).For(p => p.Visibility).To(vm => vm.ShowLastName)
+            var editText05 = FindViewById<EditText>(Resource.Id.EditText05);
+            set.Bind(editText05).For(p => p.Visibility).To(vm => vm.ShowLastName)
                 .WithConversion(new BoolVisibilityValueConverter(), null);
 
-            var lErrorLayout = FindViewById<LinearLayout>(Resource.Id.layout_error);
-            set.Bind(lErrorLayout).For(p => p.Visibility).To(vm => vm.ErrorMessages)
+            var errorLayout = FindViewById<LinearLayout>(Resource.Id.layout_error);
+            set.Bind(errorLayout).For(p => p.Visibility).To(vm => vm.ErrorMessages)
                 .WithConversion(new ErrorDictionaryToVisibilityConverter(), "GeneralError");
 
-            var lError = FindViewById<TextView>(Resource.Id.TextView01);
-            set.Bind(lError).For(v => v.Text).To(vm => vm.ErrorMessages)
+            var generalError = FindViewById<TextView>(Resource.Id.TextView01);
+            set.Bind(generalError).For(v => v.Text).To(vm => vm.ErrorMessages)
             .WithConversion(new ErrorDictionaryToStringConverter(), "GeneralError");
 
             BindError(set, Resource.Id.TextView03, "EmailAddress");
@@ -89,8 +89,8 @@ namespace CALVEZA.Mobile.Android.Views.Auth
             beginTransaction.Add(Resource.Id.dateFrameLayout, frag);
             beginTransaction.Commit();
 
-            var lLogo = FindViewById<CalvezaTextView>(Resource.Id.text_mslconnect_main);
-            lLogo.PaintFlags = PaintFlags.UnderlineText;
+            var termsLink = FindViewById<CalvezaTextView>(Resource.Id.text_mslconnect_main);
+            termsLink.PaintFlags = PaintFlags.UnderlineText;
 
             SupportActionBar.Title = AppResources.Register_Title;
         }

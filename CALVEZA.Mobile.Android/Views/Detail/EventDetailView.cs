@@ -69,10 +69,10 @@ namespace CALVEZA.Mobile.Android.Views.Detail
 
             var errorLayout = FindViewById<LinearLayout>(Resource.Id.errorLayout);
             bindings.Bind(errorLayout).For(p => p.Visibility).To(x => x.IsNoInternetConnection).WithConversion(new BoolVisibilityValueConverter(), null);
-            var errorNodata = FindViewById<TextView>(Resource.Id.nodataTextView);
-            bindings.Bind(errorNodata).For(p => p.Visibility).To(vm => vm.Content.HasLocation).WithConversion(new BoolVisibilityValueConverter(), null);
-            var errorLoading = FindViewById<TextView>(Resource.Id.loadingTextView);
-            bindings.Bind(errorLoading).For(p => p.Visibility).To(vm => vm.Content.HasTickets).WithConversion(new BoolVisibilityValueConverter(), null);
+            var locationAvailable = FindViewById<TextView>(Resource.Id.nodataTextView);
+            bindings.Bind(locationAvailable).For(p => p.Visibility).To(vm => vm.Content.HasLocation).WithConversion(new BoolVisibilityValueConverter(), null);
+            var ticketsOnSale = FindViewById<TextView>(Resource.Id.loadingTextView);
+            bindings.Bind(ticketsOnSale).For(p => p.Visibility).To(vm => vm.Content.HasTickets).WithConversion(new BoolVisibilityValueConverter(), null);
             var errorConnectivity = FindViewById<TextView>(Resource.Id.connectivityTextView);
             bindings.Bind(errorConnectivity).For(p => p.Visibility).To(vm => vm.Content.HasTickets).WithConversion(new BoolVisibilityValueConverter(), null);
 
@@ -94,8 +94,8 @@ namespace CALVEZA.Mobile.Android.Views.Detail
 
             backgroundImageView = FindViewById<BaseImageView>(Resource.Id.eventPhotoImageView);
 
-            var locationPhone = FindViewById<TextView>(Resource.Id.contactimeLocation);
-            locationPhone.PaintFlags |= PaintFlags.UnderlineText;
+            var location = FindViewById<TextView>(Resource.Id.contactimeLocation);
+            location.PaintFlags |= PaintFlags.UnderlineText;
         }
 
         private float scale;
