@@ -17,13 +17,10 @@ using CALVEZA.Mobile.Android.UI;
 using CALVEZA.Mobile.Common;
 using CALVEZA.Mobile.Common.Resources;
 using CALVEZA.Mobile.ViewModel.Core;
-namespace CALVEZA.Mobile.Android.Views
-.Auth
+namespace CALVEZA.Mobile.Android.Views.Auth
 {
     [Activity(MainLauncher = false, ScreenOrientation = ScreenOrientation.Portrait)]
-    public class PendingInviteView
-    : ViewBase
-
+    public class PendingInviteView : ViewBase
     {
         private BindableProgress bindableProgress;
 

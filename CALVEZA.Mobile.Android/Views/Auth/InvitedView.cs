@@ -18,14 +18,11 @@ using CALVEZA.Mobile.Android.UI;
 using CALVEZA.Mobile.Common;
 using CALVEZA.Mobile.Common.Resources;
 using CALVEZA.Mobile.ViewModel.Core;
-namespace CALVEZA.Mobile.Android.Views
-.Auth
+namespace CALVEZA.Mobile.Android.Views.Auth
 {
     [Activity(MainLauncher = false, ScreenOrientation = ScreenOrientation.Portrait)]
     [IntentFilter(new[] { Intent.ActionView }, Categories = new[] { Intent.CategoryDefault, Intent.CategoryBrowsable}, DataScheme = "mslmobile-invite")]
-    public class InvitedView
-    : ViewBase
-
+    public class InvitedView : ViewBase
     {
         private readonly DatePickerDisplayFragment frag = new DatePickerDisplayFragment();
         private BindableProgress bindableProgress;

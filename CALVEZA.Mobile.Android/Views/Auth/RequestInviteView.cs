@@ -17,13 +17,10 @@ using CALVEZA.Mobile.Android.UI;
 using CALVEZA.Mobile.Common;
 using CALVEZA.Mobile.Common.Resources;
 using CALVEZA.Mobile.ViewModel.Core;
-namespace CALVEZA.Mobile.Android.Views
-.Auth
+namespace CALVEZA.Mobile.Android.Views.Auth
 {
     [Activity(ScreenOrientation = ScreenOrientation.Portrait , LaunchMode = LaunchMode.SingleTask )]
-    public class RequestInviteView
-    : ViewBase
-
+    public class RequestInviteView : ViewBase
     {
         private BindableProgress bindableProgress;
 
