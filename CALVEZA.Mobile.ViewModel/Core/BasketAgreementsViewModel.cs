@@ -184,13 +184,11 @@ namespace CALVEZA.Mobile.ViewModel.Core
 
         BasketAgreement ToDataObject()
         {
-            BasketAgreement basketAgreement = new BasketAgreement
-                                              {
-                                                  Agreements = Agreements.Select(x => new Agreement { Id = x.SubmissionId }).ToList(),
-                                                  TransactionId = TransactionId
-                                              };
-
-            return basketAgreement;
+            return new BasketAgreement
+                   {
+                       Agreements = Agreements.Select(x => new Agreement { Id = x.SubmissionId }).ToList(),
+                       TransactionId = TransactionId
+                   };
         }
 
         void CancelTermsExecuted()

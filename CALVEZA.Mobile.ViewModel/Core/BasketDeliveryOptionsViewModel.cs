@@ -68,7 +68,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
 
         BasketFulfilment CreateDeliveryDto()
         {
-            var result = new BasketFulfilment
+            return new BasketFulfilment
             {
                 TransactionId = TransactionId,
                 SelectedOption = (int) FulfilmentSelectedOption.Delivery,
@@ -78,7 +78,6 @@ namespace CALVEZA.Mobile.ViewModel.Core
                     ProductId = DeliveryOptions.FirstOrDefault(p => p.Selected).ProductId
                 }
             };
-            return result;
         }
 
         async void ExecuteContinueCommand()

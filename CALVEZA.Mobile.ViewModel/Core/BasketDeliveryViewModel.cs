@@ -228,9 +228,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
         {
             IsBusy = true;
 
-            var dto = CreateDeliveryDto();
-
-            var result = await basketModel.SubmitDeliveryInformation(dto);
+            var result = await basketModel.SubmitDeliveryInformation(CreateDeliveryDto());
 
             if (result != null)
             {
@@ -242,7 +240,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
 
         BasketFulfilment CreateDeliveryDto()
         {
-            var result = new BasketFulfilment
+            return new BasketFulfilment
             {
                 TransactionId = transactionId,
                 SelectedOption = (int) FulfilmentSelectedOption.Delivery,
@@ -259,7 +257,6 @@ namespace CALVEZA.Mobile.ViewModel.Core
                     }
                 }
             };
-            return result;
         }
     }
 }

@@ -250,9 +250,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
 
             try
             {
-                var agreement = ToDataObject();
-
-                var response = await basketModel.SubmitAgreements(agreement);
+                var response = await basketModel.SubmitAgreements(ToDataObject());
 
                 if (response.SubmissionRequirementStatus.Status == (int)SubmissionRequirementStatus.Complete)
                 {

@@ -92,9 +92,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
     {
       get
       {
-        var display = new CultureInfo("en-GB");
-
-        return this.Total.ToString("C", display);
+        return this.Total.ToString("C", new CultureInfo("en-GB"));
       }
     }
 
@@ -353,9 +351,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
         basket.Items.Add(new BasketItem() { ProductId = item.ProductId, Qty = item.Quantity });
       }
 
-      var response = await this.basketModel.SynchroniseBasket(basket);
-
-      this.BindBasket(response);
+      this.BindBasket(await this.basketModel.SynchroniseBasket(basket));
 
       this.IsBusy = false;
     }
