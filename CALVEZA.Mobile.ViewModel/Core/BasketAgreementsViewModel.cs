@@ -162,7 +162,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
                 {
                     SubmissionStatus status = await basketModel.SubmitAgreements(ToDataObject());
 
-                    if (status != null && status.SubmissionRequirementStatus?.Status == 2)
+                    if (status != null && status.SubmissionRequirementStatus?.Status == SubmissionRequirementStatus.Complete)
                     {
                         ShowNextViewModel(false, true, false);
                     }

@@ -102,7 +102,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
             return new BasketFulfilment
                    {
                        TransactionId = transactionId,
-                       SelectedOption = 1,
+                       SelectedOption = (int) FulfilmentSelectedOption.Collection,
                        SelectedCollectionOption = new AvailableCollectionOption { Id = CollectionOptions.FirstOrDefault().Id }
                    };
         }

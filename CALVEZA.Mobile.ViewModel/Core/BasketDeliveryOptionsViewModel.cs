@@ -105,7 +105,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
         {
             foreach (var item in DeliveryOptions)
             {
-                item.Selected = ((object) item == (object) option);
+                item.Selected = item == option;
             }
         }
     }

@@ -252,7 +252,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
             {
                 var response = await basketModel.SubmitAgreements(ToDataObject());
 
-                if (response.SubmissionRequirementStatus.Status == (int)SubmissionRequirementStatus.Complete)
+                if (response.SubmissionRequirementStatus.Status == SubmissionRequirementStatus.Complete)
                 {
                     ShowNextViewModel(false, true, false);
                 }

@@ -358,7 +358,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
 
     private void ExecuteItemSelectedCommand(BasketItemDto basketItem)
     {
-      if (basketItem.Status == 2)
+      if (basketItem.Status == BasketItemState.RequiresFurtherProducts)
       {
         this.token = this.messenger.Subscribe<RefreshBasketMessage>(this.OnBasketRefresh);
 
