@@ -221,14 +221,14 @@ namespace CALVEZA.Mobile.ViewModel.Core
             return enabled;
         }
 
-        internal void CommandRaiseCanExecuteChanged(bool flag)
+        internal void CommandRaiseCanExecuteChanged(bool canExecute)
         {
-            if (canExecuteContinueCommand == flag)
+            if (canExecuteContinueCommand == canExecute)
             {
                 return;
             }
 
-            canExecuteContinueCommand = flag;
+            canExecuteContinueCommand = canExecute;
 
             ((MvxCommand)ContinueCommand).RaiseCanExecuteChanged();
         }

@@ -232,23 +232,23 @@ namespace CALVEZA.Mobile.ViewModel.Core
 
     internal bool CanExecuteCheckoutCommand()
     {
-      var flag = false;
+      var canExecute = false;
       if (this.basketItems != null)
-        flag = this.basketItems.Count > 0;
+        canExecute = this.basketItems.Count > 0;
 
-      CommandRaiseCanExecuteCheckoutChanged(flag);
+      CommandRaiseCanExecuteCheckoutChanged(canExecute);
 
-      return flag;
+      return canExecute;
     }
 
-    internal void CommandRaiseCanExecuteCheckoutChanged(bool flag)
+    internal void CommandRaiseCanExecuteCheckoutChanged(bool canExecute)
     {
-      if (this.canExecuteCheckoutCommand == flag)
+      if (this.canExecuteCheckoutCommand == canExecute)
       {
         return;
       }
 
-      this.canExecuteCheckoutCommand = flag;
+      this.canExecuteCheckoutCommand = canExecute;
       ((MvxCommand)this.CheckoutCommand).RaiseCanExecuteChanged();
     }
 
@@ -263,21 +263,21 @@ namespace CALVEZA.Mobile.ViewModel.Core
 
       try
       {
-        var basketstaus = (await this.basketModel.LoadBasket(true)).Basket.Status.MapToDto();
+        var basketStatus = (await this.basketModel.LoadBasket(true)).Basket.Status.MapToDto();
 
-        if (basketstaus.HasRequirements && !basketstaus.RequirementsMet)
+        if (basketStatus.HasRequirements && !basketStatus.RequirementsMet)
         {
           // PopUp
           this.ShowViewModel<BasketPopUpViewModel>(new
           {
-            message = basketstaus.Message
+            message = basketStatus.Message
           });
           this.IsBusy = false;
 
           return;
         }
 
-        if (basketstaus.HasCustomisations && !fromCustomisation && !fromAgreements && !fromFulfilment)
+        if (basketStatus.HasCustomisations && !fromCustomisation && !fromAgreements && !fromFulfilment)
         {
           this.ShowViewModel<BasketCustomisationViewModel>();
 
@@ -286,7 +286,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
           return;
         }
 
-        if (basketstaus.HasSubmissions && !fromAgreements && !fromFulfilment)
+        if (basketStatus.HasSubmissions && !fromAgreements && !fromFulfilment)
         {
           var response = await this.basketModel.LoadBasketAgreements();
           if (response.Agreements?.Count > 0)
@@ -307,7 +307,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
 
           return;
         }
-        if (basketstaus.HasFulfilment && !fromFulfilment)
+        if (basketStatus.HasFulfilment && !fromFulfilment)
         {
           this.ShowViewModel<BasketFulfilmentViewModel>();
 
@@ -316,7 +316,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
           return;
         }
 
-        if (basketstaus.IsReadyForCheckout)
+        if (basketStatus.IsReadyForCheckout)
         {
           this.ShowViewModel<CheckoutViewModel>();
         }
@@ -324,7 +324,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
         {
           this.ShowViewModel<BasketPopUpViewModel>(new
           {
-            message = basketstaus.Message
+            message = basketStatus.Message
           });
         }
       }

@@ -151,20 +151,20 @@ namespace CALVEZA.Mobile.ViewModel.Core
 
         internal bool CanExecuteChangePinCommand()
         {
-            var flag = (!IsBusy && !string.IsNullOrEmpty(CurrentPin));
+            var canExecute = (!IsBusy && !string.IsNullOrEmpty(CurrentPin));
 
             if (string.IsNullOrEmpty(NewPin))
             {
-                flag = false;
+                canExecute = false;
             }
 
             if (string.IsNullOrEmpty(ConfirmNewPin))
             {
-                flag = false;
+                canExecute = false;
             }
 
-            CommandRaiseCanExecuteChanged(flag);
-            return flag;
+            CommandRaiseCanExecuteChanged(canExecute);
+            return canExecute;
         }
 
         internal async void ExecuteChangePinCommand()
@@ -213,13 +213,13 @@ namespace CALVEZA.Mobile.ViewModel.Core
             CanExecuteChangePinCommand();
         }
 
-        private void CommandRaiseCanExecuteChanged(bool flag)
+        private void CommandRaiseCanExecuteChanged(bool canExecute)
         {
-            if (canExecuteChangePinCommand == flag)
+            if (canExecuteChangePinCommand == canExecute)
             {
                 return;
             }
-            canExecuteChangePinCommand = flag;
+            canExecuteChangePinCommand = canExecute;
             ((MvxCommand) ChangePinCommand).RaiseCanExecuteChanged();
         }
     }

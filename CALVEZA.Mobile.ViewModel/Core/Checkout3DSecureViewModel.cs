@@ -165,12 +165,12 @@ namespace CALVEZA.Mobile.ViewModel.Core
         /// </summary>
         public void CompletePayment(String approvalCode)
         {
-            var p = new ParameterString()
+            var parameter = new ParameterString()
             {
                 ParameterValue = approvalCode
             };
 
-            this.ShowViewModel<CheckoutCompleteViewModel>(p);
+            this.ShowViewModel<CheckoutCompleteViewModel>(parameter);
         }
 
         /// <summary>

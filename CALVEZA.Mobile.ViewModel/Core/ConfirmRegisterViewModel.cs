@@ -167,14 +167,14 @@ namespace CALVEZA.Mobile.ViewModel.Core
       return canExecute;
     }
 
-    internal void CommandRaiseCanExecuteChanged(bool flag)
+    internal void CommandRaiseCanExecuteChanged(bool canExecute)
     {
-      if (canExecuteLoginCommand == flag)
+      if (canExecuteLoginCommand == canExecute)
       {
         return;
       }
 
-      canExecuteLoginCommand = flag;
+      canExecuteLoginCommand = canExecute;
       ((MvxCommand)LoginCommand).RaiseCanExecuteChanged();
     }
 

@@ -65,14 +65,14 @@ namespace CALVEZA.Mobile.ViewModel.Core
 
         private void LoadCandidates()
         {
-            var postion = 0;
+            var position = 0;
             this.Candidates = new ObservableCollection<ElectionCandidateEditDto>(Election.Instance.Candidates.Select(
                 x => new ElectionCandidateEditDto
                 {
                     Id = x.Id,
                     Name = x.Name,
                     ImageUrl = x.ImageUrl,
-                    Position = ++postion,
+                    Position = ++position,
                     ShowReorderButton = false,
                 }
              ));
@@ -85,7 +85,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
 
         private async void ExecuteConfirmCommand()
         {
-            var postion = 0;
+            var position = 0;
             try
             {
                 var electionId = Election.Instance.CurrentElectionItem.Id;
@@ -94,7 +94,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
                     candidate => new ElectionSelectedCandidate
                     {
                        CandidateId = candidate.Id,
-                       Preference  = ++postion
+                       Preference  = ++position
                     }).ToArray()
                 };
 

@@ -162,13 +162,13 @@ namespace CALVEZA.Mobile.ViewModel.Core
 
       if (response.HasTickets && response.Tickets.Any())
       {
-        var minition = response.Tickets.Min(s => s.Price);
-        var maximition = response.Tickets.Max(s => s.Price);
-        var display = new CultureInfo("en-GB");
-        if (minition == maximition)
-          this.DisplayPriceRange = minition.ToString("C", display);
+        var minPrice = response.Tickets.Min(s => s.Price);
+        var maxPrice = response.Tickets.Max(s => s.Price);
+        var culture = new CultureInfo("en-GB");
+        if (minPrice == maxPrice)
+          this.DisplayPriceRange = minPrice.ToString("C", culture);
         else
-          this.DisplayPriceRange = string.Format(display ,"{0:C} - {1:C}", minition, maximition);
+          this.DisplayPriceRange = string.Format(culture ,"{0:C} - {1:C}", minPrice, maxPrice);
       }
 
       this.Content = response;
