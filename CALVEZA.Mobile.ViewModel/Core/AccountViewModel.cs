@@ -312,8 +312,8 @@ namespace CALVEZA.Mobile.ViewModel.Core
         {
             try
             {
-                var versionResult = await applicationModel.Settings(false);
-                var parameter = new ParameterString() { ParameterValue = versionResult.TermsAndConditionsUrl };
+                var settings = await applicationModel.Settings(false);
+                var parameter = new ParameterString() { ParameterValue = settings.TermsAndConditionsUrl };
                 this.ShowViewModel<ModalWebviewViewModel>(parameter);
             }
             catch (Exception ex)

@@ -70,13 +70,13 @@ namespace CALVEZA.Mobile.ViewModel.Core
             BasketCustomisations basketCustomisations = await basketModel.LoadBasketCustomisations();
             List<ICustomisationListItem> customisationList = new List<ICustomisationListItem>();
 
-            foreach (var basket in basketCustomisations.Customisations.GroupBy(p => p.ProductId).ToList())
+            foreach (var productCustomisations in basketCustomisations.Customisations.GroupBy(p => p.ProductId).ToList())
             {
-                customisationList.Add(new CustomisationSectionHeader { HeaderTitle = basket.FirstOrDefault().ProductName });
+                customisationList.Add(new CustomisationSectionHeader { HeaderTitle = productCustomisations.FirstOrDefault().ProductName });
 
-                foreach (var customisation in basket.GroupBy(p => p.ItemNumber).ToList())
+                foreach (var itemCustomisations in productCustomisations.GroupBy(p => p.ItemNumber).ToList())
                 {
-                    customisationList.AddRange(customisation.Select(c => c.MapToDto()).ToList());
+                    customisationList.AddRange(itemCustomisations.Select(c => c.MapToDto()).ToList());
                     customisationList.Add(new CustomisationHorizontalRule());
                 }
             }

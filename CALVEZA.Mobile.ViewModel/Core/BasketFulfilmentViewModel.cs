@@ -75,9 +75,9 @@ namespace CALVEZA.Mobile.ViewModel.Core
         public async void Init()
         {
             IsBusy = true;
-            var status = await basketModel.LoadBasketFulfilment();
+            var basketFulfilment = await basketModel.LoadBasketFulfilment();
 
-            var requiredOption = status?.Status?.RequiredOption;
+            var requiredOption = basketFulfilment?.Status?.RequiredOption;
 
             if (requiredOption != null)
             {
@@ -99,7 +99,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
                         break;
 
                     case (int)BasketFulfilmentRequirementStatus.RequiredOption.Neither:
-                        StatusMessage = status.StatusMessage;
+                        StatusMessage = basketFulfilment.StatusMessage;
                         break;
                 }
             }

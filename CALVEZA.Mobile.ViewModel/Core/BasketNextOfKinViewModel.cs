@@ -76,7 +76,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
             set
             {
                 this.RaiseAndSetIfChanged(ref email, value);
-                CanExecuteRegisterCommand();
+                CanExecuteContinueCommand();
             }
         }
 
@@ -104,7 +104,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
             set
             {
                 this.RaiseAndSetIfChanged(ref name, value);
-                CanExecuteRegisterCommand();
+                CanExecuteContinueCommand();
             }
         }
 
@@ -126,7 +126,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
             set
             {
                 this.RaiseAndSetIfChanged(ref number, value);
-                CanExecuteRegisterCommand();
+                CanExecuteContinueCommand();
             }
         }
 
@@ -148,7 +148,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
             set
             {
                 this.RaiseAndSetIfChanged(ref relationship, value);
-                CanExecuteRegisterCommand();
+                CanExecuteContinueCommand();
             }
         }
 
@@ -167,38 +167,38 @@ namespace CALVEZA.Mobile.ViewModel.Core
         public async void Init()
         {
             IsBusy = true;
-            var load = await basketModel.LoadBasketAgreements();
+            var basketAgreement = await basketModel.LoadBasketAgreements();
             var settings = await applicationModel.Settings(false);
 
-            agreements = load.Agreements;
+            agreements = basketAgreement.Agreements;
             agreements.Add(new Agreement { SubmissionId = (int)SubmissionIds.NextOfKin });
 
             var formFieldItems = GetFields(settings.FormFieldGroupItems, FormFieldGroups.EmergencyContactInfo);
 
-            Title = load.EmergencyContactInfo.Title;
-            transactionId = load.TransactionId;
-            IntroText = load.EmergencyContactInfo.Text;
+            Title = basketAgreement.EmergencyContactInfo.Title;
+            transactionId = basketAgreement.TransactionId;
+            IntroText = basketAgreement.EmergencyContactInfo.Text;
 
             NameLabel = GetFieldLabel(formFieldItems, FormFields.ContactName);
             NameHint = GetFieldHint(formFieldItems, FormFields.ContactName);
-            Name = load.EmergencyContactInfo.Name;
+            Name = basketAgreement.EmergencyContactInfo.Name;
 
             RelationshipLabel = GetFieldLabel(formFieldItems, FormFields.Relationship);
             RelationshipHint = GetFieldHint(formFieldItems, FormFields.Relationship);
-            Relationship = load.EmergencyContactInfo.Relationship;
+            Relationship = basketAgreement.EmergencyContactInfo.Relationship;
 
             NumberLabel = GetFieldLabel(formFieldItems, FormFields.ContactPhone);
             NumberHint = GetFieldHint(formFieldItems, FormFields.ContactPhone);
-            Number = load.EmergencyContactInfo.PhoneNumber;
+            Number = basketAgreement.EmergencyContactInfo.PhoneNumber;
 
             EmailLabel = GetFieldLabel(formFieldItems, FormFields.ContactEmail);
             EmailHint = GetFieldHint(formFieldItems, FormFields.ContactEmail);
-            Email = load.EmergencyContactInfo.EmailAddress;
+            Email = basketAgreement.EmergencyContactInfo.EmailAddress;
 
             IsBusy = false;
         }
 
-        internal bool CanExecuteRegisterCommand()
+        internal bool CanExecuteContinueCommand()
         {
             var enabled = !string.IsNullOrEmpty(Name);
 

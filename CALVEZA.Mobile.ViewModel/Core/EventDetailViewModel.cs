@@ -66,7 +66,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
     {
       get
       {
-        return this.buyNowCommand ?? (this.buyNowCommand = new MvxCommand(this.ExecuteByNowCommand, () => { return true; }));
+        return this.buyNowCommand ?? (this.buyNowCommand = new MvxCommand(this.ExecuteBuyNowCommand, () => { return true; }));
       }
     }
 
@@ -189,7 +189,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
       Mvx.Resolve<ICalendarTask>().LaunchCreateNewEvent(this.Content.StartDate, this.Content.EndDate, this.Content.Title, this.Content.LocationDescription);
     }
 
-    internal async void ExecuteByNowCommand()
+    internal async void ExecuteBuyNowCommand()
     {
       if (this.Content == null || !this.Content.Tickets.Any())
         return;
