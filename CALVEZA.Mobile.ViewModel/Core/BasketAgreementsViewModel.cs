@@ -148,9 +148,9 @@ namespace CALVEZA.Mobile.ViewModel.Core
 
             if (activeTerms != null)
             {
-                AgreementTitle = activeTerms?.Title;
-                TermsText = activeTerms?.Text;
-                ConfirmationText = activeTerms?.ConfirmationText;
+                AgreementTitle = activeTerms.Title;
+                TermsText = activeTerms.Text;
+                ConfirmationText = activeTerms.ConfirmationText;
             }
             else if (hasEmergencyContactInfo)
             {

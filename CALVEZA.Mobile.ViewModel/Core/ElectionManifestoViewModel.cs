@@ -13,8 +13,6 @@ namespace CALVEZA.Mobile.ViewModel.Core
 
         #region Constructors
 
-        #region Constructors
-
         public ElectionManifestoViewModel(ILog log, IAppSettings appSettings, ICache cache,
             IElectionModel electionModel, IApplicationModel applicationModel)
             : base(log, appSettings, cache)
@@ -22,8 +20,6 @@ namespace CALVEZA.Mobile.ViewModel.Core
             this.electionModel = electionModel;
             this.applicationModel = applicationModel;
         }
-
-        #endregion
 
         #endregion
 

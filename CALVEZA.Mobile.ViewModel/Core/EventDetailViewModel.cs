@@ -18,7 +18,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
 {
   public class EventDetailViewModel : ViewModelBase
   {
-    #region Fileds
+    #region Fields
 
     private readonly IEventModel eventModel;
     private readonly IApplicationModel applicationModel;
@@ -196,7 +196,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
 
       var bundle = new ParameterKey();
 
-      // Insert the list of tickets into the a cache
+      // Insert the list of tickets into the cache
       var cacheKey = Guid.NewGuid().ToString("D");
       await this.Cache.InsertObjectLocal(cacheKey, this.Content.Tickets, DateTimeOffset.Now.AddMinutes(60));
 

@@ -115,7 +115,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
 			{
 				IsBusy = true;
 			}
-            NoContentLabel = CALVEZA.Mobile.Common.Resources.AppResources.Waiting_General;
+            NoContentLabel = AppResources.Waiting_General;
 
             // Get the navigation parameters from cache
             var paramDictionary = await GetNavigationItemFromCache(key);
@@ -124,7 +124,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
             var items = await eventModel.Events(paramDictionary, forceRefresh);
             Events = items.Select(x => x.MapToEventListItemDto(settings.BaseUrl)).ToArray();
 
-            NoContentLabel = Events.Any() == false ? AppResources.General_NoContent : string.Empty;
+            NoContentLabel = !Events.Any() ? AppResources.General_NoContent : string.Empty;
             IsRefreshing = false;
             IsBusy = false;
             IsShowingNoItemsFound = true;
@@ -163,7 +163,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
 			IsBusy = false;
 			IsRefreshing = false;
 			forceSearchRefresh = false;
-            NoContentLabel = Events.Any() == false ? AppResources.General_NoContent : string.Empty;
+            NoContentLabel = !Events.Any() ? AppResources.General_NoContent : string.Empty;
 			IsShowingNoItemsFound = true;
         }
 
