@@ -299,13 +299,13 @@ namespace CALVEZA.Mobile.ViewModel.Core
     /// <summary>
     /// Command raise can execute changed.
     /// </summary>
-    /// <param name="flag">If set to <c>true</c> flag.</param>
-    internal void CommandRaiseCanExecuteChanged(bool flag)
+    /// <param name="canExecute">If set to <c>true</c> the register command can execute.</param>
+    internal void CommandRaiseCanExecuteChanged(bool canExecute)
     {
-      if (canExecuteRegisterCommand == flag)
+      if (canExecuteRegisterCommand == canExecute)
         return;
 
-      canExecuteRegisterCommand = flag;
+      canExecuteRegisterCommand = canExecute;
       RegisterCommand.RaiseCanExecuteChanged();
     }
 

@@ -142,9 +142,9 @@ namespace CALVEZA.Mobile.ViewModel.Core
 
         internal bool CanExecuteLoginCommand()
         {
-            var flag = !this.IsBusy && !string.IsNullOrEmpty(this.Pin);
-            this.CommandRaiseCanExecuteChanged(flag);
-            return flag;
+            var canExecute = !this.IsBusy && !string.IsNullOrEmpty(this.Pin);
+            this.CommandRaiseCanExecuteChanged(canExecute);
+            return canExecute;
         }
 
         internal async void ExecuteReRegisterCommand()
@@ -210,15 +210,15 @@ namespace CALVEZA.Mobile.ViewModel.Core
             CommandRaiseCanExecuteChanged(true);
         }
 
-        private void CommandRaiseCanExecuteChanged(bool flag)
+        private void CommandRaiseCanExecuteChanged(bool canExecute)
         {
-            if (this.canExecuteLoginCommand == flag)
+            if (this.canExecuteLoginCommand == canExecute)
             {
                 return;
             }
 
-            this.canExecuteLoginCommand = flag;
-            ((MvxCommand)this.LoginCommand).RaiseCanExecuteChanged();
+            this.canExecuteLoginCommand = canExecute;
+            this.LoginCommand.RaiseCanExecuteChanged();
         }
 
         private Member ToDataObject()

@@ -149,9 +149,9 @@ namespace CALVEZA.Mobile.ViewModel.Core
 
         internal bool CanExecuteValidateCodeCommand()
         {
-            var flag = !IsBusy && !string.IsNullOrEmpty(validationCode);
-            CommandRaiseCanExecuteChanged(flag);
-            return flag;
+            var canExecute = !IsBusy && !string.IsNullOrEmpty(validationCode);
+            CommandRaiseCanExecuteChanged(canExecute);
+            return canExecute;
         }
 
         internal void ExecuteTryAgainCommand()
@@ -187,13 +187,13 @@ namespace CALVEZA.Mobile.ViewModel.Core
             IsBusy = false;
         }
 
-        private void CommandRaiseCanExecuteChanged(bool flag)
+        private void CommandRaiseCanExecuteChanged(bool canExecute)
         {
-            if (canExecuteValidateCodeCommand == flag)
+            if (canExecuteValidateCodeCommand == canExecute)
                 return;
 
-            canExecuteValidateCodeCommand = flag;
-            ((MvxCommand)ValidateCodeCommand).RaiseCanExecuteChanged();
+            canExecuteValidateCodeCommand = canExecute;
+            ValidateCodeCommand.RaiseCanExecuteChanged();
         }
     }
 }

@@ -395,13 +395,13 @@ namespace CALVEZA.Mobile.ViewModel.Core
 			}
 		}
 
-		void CommandRaiseCanExecuteChanged(bool flag)
+		void CommandRaiseCanExecuteChanged(bool canExecute)
 		{
-			if (canExecuteRegisterCommand == flag)
+			if (canExecuteRegisterCommand == canExecute)
 				return;
 
-			canExecuteRegisterCommand = flag;
-		    ((MvxCommand)RegisterCommand).RaiseCanExecuteChanged();
+			canExecuteRegisterCommand = canExecute;
+		    RegisterCommand.RaiseCanExecuteChanged();
 		}
 
 		private Member ToDataObject()

@@ -299,9 +299,9 @@ namespace CALVEZA.Mobile.ViewModel.Core
         /// </returns>
         internal bool CanExecuteRegisterCommand()
         {
-            var flag = !this.IsBusy && !string.IsNullOrEmpty(this.SuppliedInfo);
-            this.CommandRaiseCanExecuteChanged(flag);
-            return flag;
+            var canExecute = !this.IsBusy && !string.IsNullOrEmpty(this.SuppliedInfo);
+            this.CommandRaiseCanExecuteChanged(canExecute);
+            return canExecute;
         }
 
         /// <summary>
@@ -373,18 +373,18 @@ namespace CALVEZA.Mobile.ViewModel.Core
         /// <summary>
         /// Whether or not the command button can execute.
         /// </summary>
-        /// <param name="flag">
-        /// The flag.
+        /// <param name="canExecute">
+        /// Whether the register command can execute.
         /// </param>
-        private void CommandRaiseCanExecuteChanged(bool flag)
+        private void CommandRaiseCanExecuteChanged(bool canExecute)
         {
-            if (this.canExecuteRegisterCommand == flag)
+            if (this.canExecuteRegisterCommand == canExecute)
             {
                 return;
             }
 
-            this.canExecuteRegisterCommand = flag;
-            ((MvxCommand)this.RegisterCommand).RaiseCanExecuteChanged();
+            this.canExecuteRegisterCommand = canExecute;
+            this.RegisterCommand.RaiseCanExecuteChanged();
         }
 
         #endregion

@@ -50,13 +50,13 @@ namespace CALVEZA.Mobile.ViewModel.Core
 		{
 		}
 
-		void CommandRaiseCanExecuteChanged(bool flag)
+		void CommandRaiseCanExecuteChanged(bool canExecute)
 		{
-			if (canExecuteSampleCommand == flag)
+			if (canExecuteSampleCommand == canExecute)
 				return;
 
-			canExecuteSampleCommand = flag;
-			((MvxCommand)SampleCommand).RaiseCanExecuteChanged();
+			canExecuteSampleCommand = canExecute;
+			SampleCommand.RaiseCanExecuteChanged();
 		}
 	}
 }

@@ -148,7 +148,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
             this.BusyMessage = AppResources.Waiting_General;
             this.IsBusy = true;
 
-            var flag = false;
+            var basketUpdated = false;
             var response = await this.basketModel.LoadBasket(true);
 
             // If item is already in the basket, we just want to update the quantity, otherwise
@@ -162,7 +162,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
                                                    Qty = this.Quantity,
                                                    ProductId = this.Ticket.Id
                                                });
-                flag = response.Basket != null;
+                basketUpdated = response.Basket != null;
             }
             else
             {
@@ -170,12 +170,12 @@ namespace CALVEZA.Mobile.ViewModel.Core
                 if (itemInBasket.Status == MemberBasketItemStatus.NotProcessed)
                 {
                     response.Basket.Items.First(p => p.ProductId == this.Ticket.Id).Qty = response.Basket.Items.First(p => p.ProductId == this.Ticket.Id).Qty + this.Quantity;
-                    flag = true;
+                    basketUpdated = true;
                 }
             }
 
             // send updated basket to the server
-            if (flag)
+            if (basketUpdated)
             {
                 var updateResponse = await this.basketModel.SynchroniseBasket(response.Basket);
                 var message = updateResponse.IsSuccess ? updateResponse.Basket?.Items.FirstOrDefault(i => i.ProductId == this.Ticket.Id).StatusMessage : updateResponse.Basket?.StatusMessage;
@@ -197,25 +197,25 @@ namespace CALVEZA.Mobile.ViewModel.Core
         /// </returns>
         private bool CanExecuteAddTicketToBasket()
         {
-            var flag = this.Quantity > 0;
-            this.CommandRaiseCanExecuteChanged(flag);
-            return flag;
+            var canExecute = this.Quantity > 0;
+            this.CommandRaiseCanExecuteChanged(canExecute);
+            return canExecute;
         }
 
         /// <summary>
         /// Updates the command state.
         /// </summary>
-        /// <param name="flag">
+        /// <param name="canExecute">
         /// True if we can process.
         /// </param>
-        private void CommandRaiseCanExecuteChanged(bool flag)
+        private void CommandRaiseCanExecuteChanged(bool canExecute)
         {
-            if (this.canExecuteLoginCommand == flag)
+            if (this.canExecuteLoginCommand == canExecute)
             {
                 return;
             }
 
-            this.canExecuteLoginCommand = flag;
+            this.canExecuteLoginCommand = canExecute;
             this.AddTicketToBasketCommand?.RaiseCanExecuteChanged();
         }
 

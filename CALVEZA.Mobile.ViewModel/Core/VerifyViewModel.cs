@@ -114,11 +114,11 @@ namespace CALVEZA.Mobile.ViewModel.Core
 
         internal bool CanExecuteValidateCodeCommand()
         {
-            bool flag = !string.IsNullOrEmpty(validationCode);
+            bool canExecute = !string.IsNullOrEmpty(validationCode);
 
-            CommandRaiseCanExecuteChanged(flag);
+            CommandRaiseCanExecuteChanged(canExecute);
 
-            return flag;
+            return canExecute;
         }
 
         internal async void ExecuteResendCodeCommand()
@@ -185,14 +185,14 @@ namespace CALVEZA.Mobile.ViewModel.Core
             CommandRaiseCanExecuteChanged(true);
         }
 
-        private void CommandRaiseCanExecuteChanged(bool flag)
+        private void CommandRaiseCanExecuteChanged(bool canExecute)
         {
-            if (canExecuteValidateCodeCommand == flag)
+            if (canExecuteValidateCodeCommand == canExecute)
             {
                 return;
             }
 
-            this.canExecuteValidateCodeCommand = flag;
+            this.canExecuteValidateCodeCommand = canExecute;
 
             ValidateCodeCommand.RaiseCanExecuteChanged();
         }
