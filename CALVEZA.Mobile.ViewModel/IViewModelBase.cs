@@ -16,7 +16,7 @@ namespace CALVEZA.Mobile.ViewModel
         void InitialiseViewModel();
 
         //Api
-        string GetFieldLabel(Dictionary<FormFields, ApiFormFieldItem> fields1, FormFields field = FormFields.Unknown);
+        string GetFieldLabel(Dictionary<FormFields, ApiFormFieldItem> fields, FormFields field = FormFields.Unknown);
         string GetFieldHint(Dictionary<FormFields, ApiFormFieldItem> fields, FormFields field = FormFields.Unknown);
         bool GetFieldVisibility(Dictionary<FormFields, ApiFormFieldItem> fields, FormFields field = FormFields.Unknown);
         string GetFieldGroupHelpText(Dictionary<FormFieldGroups, ApiFormFieldGroupItem> formFieldGroupItems, FormFieldGroups fieldGroup = FormFieldGroups.Unknown);

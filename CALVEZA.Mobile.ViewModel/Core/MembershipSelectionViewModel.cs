@@ -17,7 +17,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
 		private readonly IBasketModel basketModel;
 		private IMvxCommand addMembershipToBasketCommand;
 		private string addedToBasketMessage;
-		private IList<MembershipViewModel> membershipDtos;
+		private IList<MembershipViewModel> memberships;
 		private IMvxCommand showBasketCommand;
 
 
@@ -41,8 +41,8 @@ namespace CALVEZA.Mobile.ViewModel.Core
 
 		public IList<MembershipViewModel> Memberships
 		{
-			get { return membershipDtos; }
-			set { this.RaiseAndSetIfChanged(ref membershipDtos, value); }
+			get { return memberships; }
+			set { this.RaiseAndSetIfChanged(ref memberships, value); }
 		}
 
 		public IMvxCommand ShowBasketCommand

@@ -45,7 +45,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
         {
             get
             {
-                return buyNowCommand ?? (buyNowCommand = new MvxCommand(ExecuteByNowCommand, () => true));
+                return buyNowCommand ?? (buyNowCommand = new MvxCommand(ExecuteBuyNowCommand, () => true));
             }
         }
 
@@ -169,7 +169,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
             IsRefreshing = false;
         }
 
-        internal async void ExecuteByNowCommand()
+        internal async void ExecuteBuyNowCommand()
         {
             if (Content == null || !Content.Memberships.Any())
             {

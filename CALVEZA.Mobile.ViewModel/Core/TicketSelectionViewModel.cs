@@ -46,12 +46,12 @@ namespace CALVEZA.Mobile.ViewModel.Core
 
         #region  "Observable Properties"
 
-        private IList<TicketViewModel> ticketDtos;
+        private IList<TicketViewModel> tickets;
 
         public IList<TicketViewModel> Tickets
         {
-            get { return ticketDtos; }
-            set { this.RaiseAndSetIfChanged(ref ticketDtos, value); }
+            get { return tickets; }
+            set { this.RaiseAndSetIfChanged(ref tickets, value); }
         }
 
         #endregion

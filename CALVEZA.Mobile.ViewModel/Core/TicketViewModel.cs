@@ -36,7 +36,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
         /// <summary>
         /// Whether or not the add ticket to basket command can execute.
         /// </summary>
-        private bool canExecuteLoginCommand;
+        private bool canExecuteAddTicketToBasketCommand;
 
         /// <summary>
         /// The add ticket to basket button label.
@@ -210,12 +210,12 @@ namespace CALVEZA.Mobile.ViewModel.Core
         /// </param>
         private void CommandRaiseCanExecuteChanged(bool canExecute)
         {
-            if (this.canExecuteLoginCommand == canExecute)
+            if (this.canExecuteAddTicketToBasketCommand == canExecute)
             {
                 return;
             }
 
-            this.canExecuteLoginCommand = canExecute;
+            this.canExecuteAddTicketToBasketCommand = canExecute;
             this.AddTicketToBasketCommand?.RaiseCanExecuteChanged();
         }
 
