@@ -157,9 +157,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
 
                     if (!await this.memberModel.Logout()) break;
 
-                    var accountMessage = new LogOutMessage(this);
-
-                    this.messenger.Publish(accountMessage);
+                    this.messenger.Publish(new LogOutMessage(this));
                     break;
 
                 case MenuContentTypes.EventLocationServices:

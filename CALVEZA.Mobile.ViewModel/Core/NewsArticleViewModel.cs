@@ -87,8 +87,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
 
             var settings = await applicationModel.Settings(false);
             var result = await newsModel.NewsArticle(ParameterId, refresh);
-            var temp = result.MapToNewsArticleDto(settings.BaseUrl);
-            Content = temp;
+            Content = result.MapToNewsArticleDto(settings.BaseUrl);
 
             IsBusy = false;
             IsRefreshing = false;

@@ -65,9 +65,9 @@ namespace CALVEZA.Mobile.ViewModel.Core
 
             var dtos = new List<PurchaseListItemDto>();
 
-            foreach (var p in purchases)
+            foreach (var purchase in purchases)
             {
-                dtos.AddRange(p.MapToDto(settings.BaseUrl));
+                dtos.AddRange(purchase.MapToDto(settings.BaseUrl));
             }
 
             PurchaseHistory = dtos.ToArray();

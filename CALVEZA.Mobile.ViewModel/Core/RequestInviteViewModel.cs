@@ -270,15 +270,15 @@ namespace CALVEZA.Mobile.ViewModel.Core
                 var apiSettings = await this.applicationModel.Settings(false);
 
                 // Build field list
-                var dict = this.GetFields(apiSettings.FormFieldGroupItems, ApiSettings.FormFieldGroups.RequestInvite);
+                var fields = this.GetFields(apiSettings.FormFieldGroupItems, ApiSettings.FormFieldGroups.RequestInvite);
 
                 // Load fields and labels onto screen
-                this.SuppliedInfoLabel = this.GetFieldLabel(dict, ApiSettings.FormFields.InfoTextBox);
-                this.SuppliedInfoHint = this.GetFieldHint(dict, ApiSettings.FormFields.InfoTextBox);
-                this.RegisterButtonLabel = this.GetFieldLabel(dict, ApiSettings.FormFields.SubmitButton);
-                this.Title = this.GetFieldLabel(dict, ApiSettings.FormFields.Title);
+                this.SuppliedInfoLabel = this.GetFieldLabel(fields, ApiSettings.FormFields.InfoTextBox);
+                this.SuppliedInfoHint = this.GetFieldHint(fields, ApiSettings.FormFields.InfoTextBox);
+                this.RegisterButtonLabel = this.GetFieldLabel(fields, ApiSettings.FormFields.SubmitButton);
+                this.Title = this.GetFieldLabel(fields, ApiSettings.FormFields.Title);
                 this.IntroText = this.GetFieldGroupHelpText(apiSettings.FormFieldGroupItems, ApiSettings.FormFieldGroups.RequestInvite);
-                this.HelpButtonLabel = this.GetFieldLabel(dict, ApiSettings.FormFields.NeedHelpButton);
+                this.HelpButtonLabel = this.GetFieldLabel(fields, ApiSettings.FormFields.NeedHelpButton);
             }
             catch (Exception ex)
             {

@@ -63,7 +63,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
             ViewTitle = title;
         }
 
-        private void OnLogOutMessage(LogOutMessage obj)
+        private void OnLogOutMessage(LogOutMessage message)
         {
             Close(this);
         }

@@ -82,7 +82,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
 
         #region "Command Execution"
 
-        internal void ExecuteShowBasketCommand(TicketDto obj)
+        internal void ExecuteShowBasketCommand(TicketDto ticket)
         {
             this.ShowViewModel<BasketViewModel>();
         }

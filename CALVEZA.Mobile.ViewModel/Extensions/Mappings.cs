@@ -404,8 +404,7 @@ namespace CALVEZA.Mobile.ViewModel.Extensions
 
             foreach (var menuItem in source.Items)
             {
-                var item = menuItem.MapToDto(baseUrl);
-                items.Add(item);
+                items.Add(menuItem.MapToDto(baseUrl));
             }
 
             dto.Items = items.ToArray();

@@ -19,7 +19,7 @@ namespace CALVEZA.Mobile.ViewModel.Service
             this.token = this.messenger.Subscribe<GiveMeALocationMessage>(FindCurrentLocation);
         }
 
-        internal void FindCurrentLocation(GiveMeALocationMessage obj)
+        internal void FindCurrentLocation(GiveMeALocationMessage message)
         {
             if (this.watcher.Started)
             {
@@ -33,15 +33,13 @@ namespace CALVEZA.Mobile.ViewModel.Service
         {
             Mvx.Error("Seen location error {0}", error.Code);
 
-            var xxx = new LocationMessage(this, false, 0, 0);
-            this.messenger.Publish(xxx);
+            this.messenger.Publish(new LocationMessage(this, false, 0, 0));
             this.watcher.Stop();
         }
 
         internal void OnLocation(MvxGeoLocation location)
         {
-            var flocation = new LocationMessage(this, true, location.Coordinates.Latitude, location.Coordinates.Longitude);
-            this.messenger.Publish(flocation);
+            this.messenger.Publish(new LocationMessage(this, true, location.Coordinates.Latitude, location.Coordinates.Longitude));
             this.watcher.Stop();
         }
     }
