@@ -59,7 +59,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
 		public async void Init(ParameterKey source)
 		{
 			var defaultResult = new MembershipDto[0];
-			if (source.Key != null && !string.IsNullOrEmpty(source.Key))
+			if (!string.IsNullOrEmpty(source.Key))
 			{
 				try
 				{

@@ -98,6 +98,6 @@ namespace CALVEZA.Mobile.ViewModel.Core
             if (Content == null) return;
             shareTask.ShareLink(Content.Title, AppResources.Share_Text, Content.Url);
         }
-    }    
-    #endregion
+        #endregion
+    }
 }

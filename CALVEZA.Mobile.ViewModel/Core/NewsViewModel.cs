@@ -128,7 +128,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
                 var items = await newsModel.News(paramDictionary, forceRefresh);
                 News = items.Select(x => (NewsListItemDto)x.MapToDto(settings.BaseUrl)).ToArray();
 
-                NoContentLabel = News.Any() == false ? AppResources.General_NoContent : string.Empty;
+                NoContentLabel = !News.Any() ? AppResources.General_NoContent : string.Empty;
             }
             catch (Exception ex)
             {
@@ -166,7 +166,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
 			IsBusy = false;
 			IsRefreshing = false;
 			forceSearchRefresh = false;
-            NoContentLabel = News.Any() == false ? AppResources.General_NoContent : string.Empty;
+            NoContentLabel = !News.Any() ? AppResources.General_NoContent : string.Empty;
 			IsShowingNoItemsFound = true;
         }
 

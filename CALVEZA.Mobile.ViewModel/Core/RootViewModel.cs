@@ -55,7 +55,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
         public string ViewTitle
         {
             get { return viewTitle; }
-            set { viewTitle = this.RaiseAndSetIfChanged(ref viewTitle, value, () => ViewTitle); }
+            set { this.RaiseAndSetIfChanged(ref viewTitle, value, () => ViewTitle); }
         }
 
         public void SetViewTitle(string title)

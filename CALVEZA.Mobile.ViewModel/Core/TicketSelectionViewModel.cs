@@ -29,7 +29,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
         {
             var defaultResult = new TicketDto[] { };
 
-            if (source.Key != null && !string.IsNullOrEmpty(source.Key))
+            if (!string.IsNullOrEmpty(source.Key))
             {
                 try
                 {

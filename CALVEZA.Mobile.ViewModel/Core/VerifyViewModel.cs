@@ -43,19 +43,19 @@ namespace CALVEZA.Mobile.ViewModel.Core
         public string IntroText
         {
             get { return introText; }
-            set { introText = this.RaiseAndSetIfChanged(ref introText, value, () => IntroText); }
+            set { this.RaiseAndSetIfChanged(ref introText, value, () => IntroText); }
         }
 
         public string CommandLabel
         {
             get { return commandLabel; }
-            set { commandLabel = this.RaiseAndSetIfChanged(ref commandLabel, value, () => CommandLabel); }
+            set { this.RaiseAndSetIfChanged(ref commandLabel, value, () => CommandLabel); }
         }
 
         public string ResendCodeCommandLabel
         {
             get { return resendCodeCommandLabel; }
-            set { resendCodeCommandLabel = this.RaiseAndSetIfChanged(ref resendCodeCommandLabel, value, () => ResendCodeCommandLabel); }
+            set { this.RaiseAndSetIfChanged(ref resendCodeCommandLabel, value, () => ResendCodeCommandLabel); }
         }
 
         public IMvxCommand ValidateCodeCommand
@@ -71,7 +71,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
         public string ValidateCodeLabel
         {
             get { return validateCodeLabel; }
-            set { validateCodeLabel = this.RaiseAndSetIfChanged(ref validateCodeLabel, value, () => ValidateCodeLabel); }
+            set { this.RaiseAndSetIfChanged(ref validateCodeLabel, value, () => ValidateCodeLabel); }
         }
 
         public string ValidationCode
@@ -79,7 +79,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
             get { return validationCode; }
             set
             {
-                validationCode = this.RaiseAndSetIfChanged(ref validationCode, value, () => ValidationCode);
+                this.RaiseAndSetIfChanged(ref validationCode, value, () => ValidationCode);
                 CanExecuteValidateCodeCommand();
             }
         }
@@ -87,7 +87,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
         public string ValidationCodeHint
         {
             get { return validationCodeHint; }
-            set { validationCodeHint = this.RaiseAndSetIfChanged(ref validationCodeHint, value, () => ValidationCodeHint); }
+            set { this.RaiseAndSetIfChanged(ref validationCodeHint, value, () => ValidationCodeHint); }
         }
 
         public async void Init()

@@ -168,7 +168,7 @@ namespace CALVEZA.Mobile.ViewModel.Extensions
                               Leader = source.Leader,
                               ExpiryDate = source.ExpiryDate,
                               ImageCaption = source.ImageCaption,
-                              UpdatedDate = source.UpdatedDate == null ? default(System.DateTime?) : source.UpdatedDate.Value
+                              UpdatedDate = source.UpdatedDate
                           };
 
             if (!string.IsNullOrEmpty(dto.Url) && !dto.Url.StartsWith("http"))

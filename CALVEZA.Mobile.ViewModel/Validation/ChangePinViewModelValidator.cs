@@ -21,12 +21,9 @@ namespace CALVEZA.Mobile.ViewModel.Validation
                 .WithMessage(AppResources.ChangePin_ConfirmNewPin_MustMatch);
         }
 
-        public static bool PasswordsMatch(ChangePinViewModel operation, string password)
+        public static bool PasswordsMatch(ChangePinViewModel model, string password)
         {
-            if (operation.NewPin != password)
-                return false;
-
-            return true;
+            return model.NewPin == password;
         }
     }
 }
