@@ -245,13 +245,13 @@ namespace CALVEZA.Mobile.ViewModel.Core
     /// </returns>
     internal bool CanExecuteRegisterCommand()
     {
-      var check = (!IsBusy && !string.IsNullOrEmpty(Pin));
+      var canExecute = (!IsBusy && !string.IsNullOrEmpty(Pin));
       if (string.IsNullOrEmpty(ConfirmPin))
-        check = false;
+        canExecute = false;
 
-      CommandRaiseCanExecuteChanged(check);
+      CommandRaiseCanExecuteChanged(canExecute);
 
-      return check;
+      return canExecute;
     }
 
     /// <summary>

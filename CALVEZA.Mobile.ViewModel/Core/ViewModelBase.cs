@@ -242,9 +242,9 @@ namespace CALVEZA.Mobile.ViewModel.Core
         internal void ClearErrors()
         {
             //Clears ErrorMessages list
-            foreach (var k in errorDictionary.Keys.ToArray()) //note the ToArray, otherwise it will break!
+            foreach (var key in errorDictionary.Keys.ToArray()) //note the ToArray, otherwise it will break!
             {
-                errorDictionary.Remove(k);
+                errorDictionary.Remove(key);
                 RaisePropertyChanged(() => ErrorMessages);
             }
         }
