@@ -230,7 +230,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
 
             canExecuteContinueCommand = canExecute;
 
-            ((MvxCommand)ContinueCommand).RaiseCanExecuteChanged();
+            ContinueCommand.RaiseCanExecuteChanged();
         }
 
         internal async void ExecuteContinueCommand()

@@ -249,7 +249,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
       }
 
       this.canExecuteCheckoutCommand = canExecute;
-      ((MvxCommand)this.CheckoutCommand).RaiseCanExecuteChanged();
+      this.CheckoutCommand.RaiseCanExecuteChanged();
     }
 
     internal void ExecuteCheckoutCommand()

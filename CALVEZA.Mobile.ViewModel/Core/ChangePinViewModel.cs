@@ -220,7 +220,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
                 return;
             }
             canExecuteChangePinCommand = canExecute;
-            ((MvxCommand) ChangePinCommand).RaiseCanExecuteChanged();
+            ChangePinCommand.RaiseCanExecuteChanged();
         }
     }
 }

@@ -348,7 +348,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
             IsBusy = true;
             BusyMessage = AppResources.Checkout_PaymentMessage;
             canPressCheckoutButton = false;
-            ((MvxCommand)CheckoutCommand).RaiseCanExecuteChanged();
+            CheckoutCommand.RaiseCanExecuteChanged();
 
             // Validate    
             var result = ValidationController.Validate(this);
@@ -358,7 +358,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
             {
                 AddError(result);
                 canPressCheckoutButton = true;
-                ((MvxCommand) CheckoutCommand).RaiseCanExecuteChanged();
+                CheckoutCommand.RaiseCanExecuteChanged();
                 IsBusy = false;
                 return;
             }
@@ -374,7 +374,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
             {
                 AddError(new ValidationResult(false, new ValidationError("GeneralError", AppResources.Checkout_ErrorUnknown)));
                 canPressCheckoutButton = true;
-                ((MvxCommand) CheckoutCommand).RaiseCanExecuteChanged();
+                CheckoutCommand.RaiseCanExecuteChanged();
             }           
 
             IsBusy = false;

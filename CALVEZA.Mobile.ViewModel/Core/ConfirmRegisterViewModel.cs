@@ -175,7 +175,7 @@ namespace CALVEZA.Mobile.ViewModel.Core
       }
 
       canExecuteLoginCommand = canExecute;
-      ((MvxCommand)LoginCommand).RaiseCanExecuteChanged();
+      LoginCommand.RaiseCanExecuteChanged();
     }
 
     internal async void ExecuteLoginCommand()
