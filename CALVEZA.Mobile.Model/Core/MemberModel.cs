@@ -51,12 +51,12 @@ namespace CALVEZA.Mobile.Model.Core
 
             try
             {
-                var logingHttpResponse = await memberApi.Login(member);
+                var loginHttpResponse = await memberApi.Login(member);
                 try
                 {
-                    var loginResult = await logingHttpResponse.Content.ReadAsStringAsync();
+                    var loginResult = await loginHttpResponse.Content.ReadAsStringAsync();
 
-                    if (logingHttpResponse.StatusCode == System.Net.HttpStatusCode.OK)
+                    if (loginHttpResponse.StatusCode == System.Net.HttpStatusCode.OK)
                     {
                         loginResponse = JsonConvert.DeserializeObject<LoginResponse>(loginResult);
                     }
@@ -109,10 +109,10 @@ namespace CALVEZA.Mobile.Model.Core
                 var response = await memberApi.Logout(sessionId, member);
                 try
                 {
-                    var loginResult = await response.Content.ReadAsStringAsync();
-                    if (!string.IsNullOrEmpty(loginResult))
+                    var logoutResult = await response.Content.ReadAsStringAsync();
+                    if (!string.IsNullOrEmpty(logoutResult))
                     {
-                        Log.AppendException(new Exception("LogoutFailed " + loginResult), "Logout");
+                        Log.AppendException(new Exception("LogoutFailed " + logoutResult), "Logout");
                     }
                 }
                 catch (Exception) { }
