@@ -175,7 +175,7 @@ namespace CALVEZA.Mobile.Model.Core
             }
             else
             {
-                Log.Identify(member.DeviceGuid, new System.Collections.Generic.Dictionary<string, string> { { "DeviceType", deviceInformation.DeviceType } });
+                Log.Identify(member.DeviceGuid, new Dictionary<string, string> { { "DeviceType", deviceInformation.DeviceType } });
                 Settings.DeviceNeedsVerification = true;
             }
             return result;
@@ -425,18 +425,16 @@ namespace CALVEZA.Mobile.Model.Core
         {
             var result = false;
             var memberApi = GetApi<IMemberApi>();
+            try
             {
-                try
+                if ((await memberApi.UpdateDeviceInfo(deviceInfo)).StatusCode == System.Net.HttpStatusCode.OK)
                 {
-                    if ((await memberApi.UpdateDeviceInfo(deviceInfo)).StatusCode == System.Net.HttpStatusCode.OK)
-                    {
-                        result = true;
-                    }
+                    result = true;
                 }
-                catch (Exception ex)
-                {
-                    Log.AppendException(ex, "UpdateDeviceInfo");
-                }
+            }
+            catch (Exception ex)
+            {
+                Log.AppendException(ex, "UpdateDeviceInfo");
             }
             return result;
         }

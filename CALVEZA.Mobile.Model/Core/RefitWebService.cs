@@ -9,8 +9,7 @@ namespace CALVEZA.Mobile.Model.Core
     {
         public T GenerateApi<T>(string path, Func<string> getSessionId)
         {
-            var defaultHeaderHttpClientHandler = new DefaultHeaderHttpClientHandler(getSessionId);
-            var httpClient = new System.Net.Http.HttpClient(defaultHeaderHttpClientHandler) { BaseAddress = new Uri(path) };
+            var httpClient = new System.Net.Http.HttpClient(new DefaultHeaderHttpClientHandler(getSessionId)) { BaseAddress = new Uri(path) };
 
             return RestService.For<T>(httpClient);
         }
